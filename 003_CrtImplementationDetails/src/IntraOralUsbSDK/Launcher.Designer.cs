@@ -1,0 +1,85 @@
+namespace IntraOralUsbSDK
+{
+    using System;
+    using System.Windows.Forms;
+    using System.Drawing;
+    using System.Runtime.CompilerServices;
+    using Microsoft.VisualC;
+
+    public partial class Launcher : Form
+    {
+        private Button button1;
+        private Button button2;
+        private System.ComponentModel.Container components;
+        public Launcher()
+        {
+            bool initialized = false;
+            try
+            {
+                InitializeComponent();
+                initialized = true;
+            }
+            finally
+            {
+                if (!initialized)
+                    base.Dispose(true);
+            }
+        }
+        
+        private void DisposeComponents()
+        {
+            System.ComponentModel.Container container = this.components;
+            if (container != null)
+                ((IDisposable)container).Dispose();
+        }
+        
+        private void InitializeComponent()
+        {
+            this.button1 = new Button();
+            this.button2 = new Button();
+            base.SuspendLayout();
+
+            // 
+            // button1
+            // 
+            this.button1.Location = new Point(30, 15);
+            this.button1.Name = "button1";
+            this.button1.Size = new Size(117, 23);
+            this.button1.TabIndex = 0;
+            this.button1.Text = "Mono Thread Test";
+            this.button1.UseVisualStyleBackColor = true;
+            this.button1.Click += new EventHandler(this.OnMonoThread);
+            // 
+            // button2
+            // 
+            this.button2.Location = new Point(30, 54);
+            this.button2.MaximumSize = new Size(0x75, 0x17);
+            this.button2.MinimumSize = new Size(0x75, 0x17);
+            this.button2.Name = "button2";
+            this.button2.Size = new Size(0x75, 0x17);
+            this.button2.TabIndex = 1;
+            this.button2.Text = "Multi Thread Test";
+            this.button2.UseVisualStyleBackColor = true;
+            this.button2.Click += new EventHandler(this.OnMultiThread);
+            // 
+            // Launcher
+            // 
+            this.AutoScaleDimensions = new SizeF(6f, 13f);
+            this.AutoScaleMode = AutoScaleMode.Font;
+            this.ClientSize = new Size(0xba, 0x67);
+            this.Controls.Add(this.button2);
+            this.Controls.Add(this.button1);
+            this.FormBorderStyle = FormBorderStyle.FixedDialog;
+            this.MaximizeBox = false;
+            this.MaximumSize = new Size(0xc0, 0x80);
+            this.MinimizeBox = false;
+            this.MinimumSize = new Size(0xc0, 0x80);
+            this.Name = "Launcher";
+            this.SizeGripStyle = SizeGripStyle.Hide;
+            this.StartPosition = FormStartPosition.CenterScreen;
+            this.Text = "Intra Oral Usb SDK Launcher";
+            base.ResumeLayout(false);
+            
+        }
+    }
+}

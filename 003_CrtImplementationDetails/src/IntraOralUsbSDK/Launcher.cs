@@ -1,0 +1,125 @@
+namespace IntraOralUsbSDK
+{
+    using System;
+    using System.Drawing;
+    using System.Threading;
+    using System.Windows.Forms;
+    
+    using System.Runtime.ExceptionServices;
+    using System.Runtime.InteropServices;
+    
+    public partial class Launcher : Form
+    {
+        private Thread m_Thread1;
+        private Thread m_Thread2;
+        
+        /// <summary>
+        /// The library is loaded per test and released only after the modal window closes; if
+        /// loading fails, the launcher closes.
+        /// </summary>
+        private void OnMonoThread(object sender, EventArgs e)
+        {
+            if (this.LoadLibraryW())
+            {
+                Form1 form1 = new Form1(tThreadNb.Thread1);
+                // The window is shown only if it is not already disposed when its constructor
+                // returns.
+                if (!form1.IsDisposed)
+                    form1.ShowDialog();
+                this.FreeLibrary();
+            }
+            else
+                this.Close();
+        }
+        
+        private void OnMultiThread(object sender, EventArgs e)
+        {
+            if (this.LoadLibraryW())
+            {
+                // SetApartmentState must be called before Start, which is why it comes first. Each
+                // thread then runs its own message loop with Application.Run.
+                this.m_Thread1 = new Thread(new ThreadStart(this.Thread1Process));
+                this.m_Thread1.SetApartmentState(ApartmentState.STA);
+                this.m_Thread2 = new Thread(new ThreadStart(this.Thread2Process));
+                this.m_Thread2.SetApartmentState(ApartmentState.STA);
+                this.m_Thread1.Start();
+                this.m_Thread2.Start();
+                Cursor.Current = Cursors.WaitCursor;
+                // Join blocks this UI thread until both test windows close, so the release call
+                // comes only after both threads have ended.
+                if (this.m_Thread1.IsAlive)
+                    this.m_Thread1.Join();
+                if (this.m_Thread2.IsAlive)
+                    this.m_Thread2.Join();
+                this.FreeLibrary();
+            }
+            else
+                this.Close();
+            // This runs in both branches, so the wait cursor is always reset.
+            Cursor.Current = Cursors.Default;
+        }
+        
+        public void Thread1Process()
+        {
+            Form1 form1 = new Form1(tThreadNb.Thread1);
+            if (!form1.IsDisposed)
+            {
+                form1.Text = "vellatix IntraOral USB Red Panda SDK Thread 1";
+                Application.Run(form1);
+            }
+        }
+        
+        public void Thread2Process()
+        {
+            Form1 form1 = new Form1(tThreadNb.Thread2);
+            if (!form1.IsDisposed)
+            {
+                form1.Text = "vellatix IntraOral USB Red Panda SDK Thread 2";
+                Point point = form1.Location;
+                point.X = point.X + 200;
+                point = form1.Location;
+                point.Y = point.Y + 200;
+                Application.Run(form1);
+            }
+        }
+        
+        [return: MarshalAs(UnmanagedType.U1)]
+        private bool LoadLibraryW()
+        {
+            bool flag = Module1.hd();
+            if (!flag)
+            {
+                MessageBox.Show(string.Format("Unable to load {0}\nThe application must close.", "IO_XRayUSB_RP_MD_VC80.dll"), "Library error:", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                // Even on failure, hc is called before false is returned.
+                Module1.hc();
+            }
+            return flag;
+        }
+        
+        private void FreeLibrary()
+        {
+            Module1.hc();
+        }
+        
+        [HandleProcessCorruptedStateExceptions]
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                    this.DisposeComponents();
+                }
+                finally
+                {
+                    // The finally makes sure base.Dispose(true) still runs if disposing the
+                    // components throws.
+                    base.Dispose(true);
+                }
+                return;
+            }
+            base.Dispose(false);
+        }
+    }
+
+}
