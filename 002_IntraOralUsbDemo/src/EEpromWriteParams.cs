@@ -129,6 +129,23 @@ namespace IntraOralUsbDemo
 			((Control)this).PerformLayout();
 		}
 
+		public EEpromWriteParams()
+		{
+			bool flag = false;
+			try
+			{
+				this.InitializeComponent();
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+				{
+					base.Dispose(true);
+				}
+			}
+		}
+
 		/// <summary>
 		/// Raw text, neither trimmed nor checked as hex.
 		/// </summary>
@@ -156,7 +173,7 @@ namespace IntraOralUsbDemo
 			byte result;
 			if (pHexString[0] >= 'A')
 			{
-				result = (byte)(((byte)pHexString[0] * 16 - 1) & 0xF0);
+				result = (byte)((((byte)pHexString[0] & 0x0F) + 9) * 16);
 			}
 			else
 			{
@@ -164,13 +181,27 @@ namespace IntraOralUsbDemo
 			}
 			if (pHexString[1] >= 'A')
 			{
-				result = (byte)((((uint)(byte)pHexString[1] - 1u) & 15u) + (uint)result);
+				result = (byte)((((uint)(byte)pHexString[1] & 15u) + 9u) + (uint)result);
 			}
 			else
 			{
 				result = (byte)(((uint)pHexString[1] & 15u) + (uint)result);
 			}
 			return result;
+		}
+
+		/// <summary>
+		/// Decodes hex text, two characters a byte, into a buffer of pLength bytes; an odd last
+		/// character is left out.
+		/// </summary>
+		public char[] mGetHexBytes(string pHexString, int pLength)
+		{
+			char[] TBytes = new char[pLength];
+			for (int TIndex = 0; TIndex + 1 < pHexString.Length && TIndex / 2 < pLength; TIndex += 2)
+			{
+				TBytes[TIndex / 2] = (char)this.mHexStringToChar(pHexString.Substring(TIndex, 2));
+			}
+			return TBytes;
 		}
 
 		protected override void Dispose(bool disposing)

@@ -12,6 +12,8 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
+using IO_XRayUSB_CSharp;
+using tSensorType = IO_XRayUSB_CSharp.IO_XRayUSB.tSensorType;
 
 namespace IntraOralUsbDemo
 {
@@ -639,7 +641,7 @@ namespace IntraOralUsbDemo
 		/// quotes. Codes not listed, including positive ones, are shown as their number, so 7 gives
 		/// "7".
 		/// </summary>
-		private string mResultToString(int pFunctionResult)
+		internal static string mResultToString(int pFunctionResult)
 		{
 			string strError = string.Empty;
 			strError = strError + "\"";
@@ -752,7 +754,7 @@ namespace IntraOralUsbDemo
 			this.tsmiAdvancedParameters.Enabled = false;
 		}
 
-		private void Form1_FormClosing(object sender, FormClosingEventArgs e)
+		private void Form1_FormClosed(object sender, FormClosedEventArgs e)
 		{
 			this.tsmiExit_Click(sender, e);
 		}
@@ -1552,5 +1554,773 @@ namespace IntraOralUsbDemo
 		private unsafe delegate void myCALLBACKDelegate(XRay_CALLBACK* pCallBackInfo, int nCallBackCount);
 
 		private unsafe delegate void myCALLBACKEventDelegate(int nEventId, void* pCallbackData, uint unSize);
+
+		private const int gDeviceNameLength = 260;
+
+		private const int gMaxDevices = 8;
+
+		private const int gWaitForImageTimeout = 20000;
+
+		private tThreadNb aThreadNb;
+
+		private EXRayArmDeviceMode aArmMode;
+
+		private myCALLBACKEventDelegate aDeviceEventDelegate;
+
+		private int aImageWidth;
+
+		private int aImageHeight;
+
+		private int aImageBitDepth;
+
+		/// <summary>
+		/// The window of one launcher thread: it opens the sensor of that thread, the first sensor
+		/// found for Thread1 and the second for Thread2.
+		/// </summary>
+		public Form1(tThreadNb pThreadNb) : this()
+		{
+			this.aThreadNb = pThreadNb;
+			Form1.aInstance = this;
+			this.aPrintDocument = new PrintDocument();
+			this.aPrintDocument.PrintPage += new PrintPageEventHandler(this.mPrintWork);
+			this.prntdlgPrintDialog.Document = this.aPrintDocument;
+			this.prntprvwdlgPrintPreviewDialog.Document = this.aPrintDocument;
+			this.pgstpdlgPageSetupDialog.Document = this.aPrintDocument;
+			this.InitRegistryBase();
+			this.InitializeProcessingParam();
+			this.CheckProcessingPlugin();
+			this.Text += this.GetVersion();
+			this.tsmiReselect_Click(this, EventArgs.Empty);
+		}
+
+		private unsafe string mDeviceName()
+		{
+			return new string(this.aDeviceNameSelected);
+		}
+
+		private unsafe IntPtr mDeviceHandle()
+		{
+			return new IntPtr(this.aDeviceHandle);
+		}
+
+		private void mShowDriverError(string pAction, int pResult)
+		{
+			MessageBox.Show("\tError :\t" + pAction + " failed: " + Form1.mResultToString(pResult) + "\n", "Error...", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+		}
+
+		private unsafe void tsmiReselect_Click(object sender, EventArgs e)
+		{
+			int TDeviceCount = gMaxDevices;
+			Marshal.FreeHGlobal(new IntPtr(this.aDeviceNameList));
+			this.aDeviceNameList = (sbyte*)Marshal.AllocHGlobal(gDeviceNameLength * gMaxDevices);
+			int TResult = IO_XRayUSB.XRay_SearchDevicesApi(new IntPtr(this.aDeviceNameList), ref TDeviceCount, IO_XRayUSB.XRAY_FLAGS_ALL_SENSORS | IO_XRayUSB.XRAY_FLAGS_ALL_DEVICES);
+			this.aDeviceListCount = (TResult == 0 || TResult == -3) ? TDeviceCount : 0;
+			if (this.aDeviceListCount <= (int)this.aThreadNb)
+			{
+				this.tsslDeviceStatus.Text = "No sensor found " + Form1.mResultToString(TResult);
+				this.mEnableDeviceRelatedMenuItem();
+				return;
+			}
+			Marshal.FreeHGlobal(new IntPtr(this.aDeviceNameSelected));
+			this.aDeviceNameSelected = StringConversion.mStringToSbyte(new string(this.aDeviceNameList + gDeviceNameLength * (int)this.aThreadNb));
+			this.aDeviceSelected = true;
+			IO_XRayUSB.XRay_DEVICE_INFO TDeviceInfo;
+			TResult = IO_XRayUSB.XRay_GetDeviceInfoApi(this.mDeviceName(), out TDeviceInfo);
+			IntPtr THandle = IntPtr.Zero;
+			if (TResult == 0)
+			{
+				this.aSensorType = TDeviceInfo.eSensorType;
+				TResult = IO_XRayUSB.XRay_OpenDeviceApi(this.mDeviceName(), out THandle);
+			}
+			if (TResult != 0)
+			{
+				this.tsslDeviceStatus.Text = this.mDeviceName() + " : " + Form1.mResultToString(TResult);
+				this.mEnableDeviceRelatedMenuItem();
+				return;
+			}
+			this.aDeviceHandle = THandle.ToPointer();
+			this.aDeviceOpened = true;
+			this.aDeviceEventDelegate = new myCALLBACKEventDelegate(Form1.CallBackEventDevice);
+			Form1.gch1 = GCHandle.Alloc(this.aDeviceEventDelegate);
+			IO_XRayUSB.XRay_RegisterDeviceCallbackApi(THandle, this.aDeviceEventDelegate);
+			this.mEnableDeviceRelatedMenuItem();
+			this.tsslDeviceStatus.Text = this.mDeviceName() + " : \"Opened\"";
+			this.mSendStatisticsParameters();
+			if (this.m_bEnableSensorConfig)
+			{
+				this.mSendSensorConfig();
+			}
+		}
+
+		private unsafe void tsmiDisconnect_Click(object sender, EventArgs e)
+		{
+			IO_XRayUSB.XRay_UnregisterDeviceCallbackApi(this.mDeviceHandle(), this.aDeviceEventDelegate);
+			if (Form1.gch1.IsAllocated)
+			{
+				Form1.gch1.Free();
+			}
+			int TResult = IO_XRayUSB.XRay_CloseDeviceApi(this.mDeviceHandle());
+			this.aDeviceHandle = null;
+			this.aDeviceOpened = false;
+			this.aDeviceSelected = false;
+			this.aDeviceArmed = false;
+			this.mEnableDeviceRelatedMenuItem();
+			this.tsslDeviceStatus.Text = this.mDeviceName() + " : " + (TResult == 0 ? "\"Disconnected\"" : Form1.mResultToString(TResult));
+		}
+
+		private static string mCharsToString(char[] pChars)
+		{
+			return new string(pChars).TrimEnd('\0');
+		}
+
+		private static string mCharsToHex(char[] pChars)
+		{
+			string THex = string.Empty;
+			foreach (char TChar in pChars)
+			{
+				THex += ((byte)TChar).ToString("X2");
+			}
+			return THex;
+		}
+
+		private void tsmiGetIdentification_Click(object sender, EventArgs e)
+		{
+			IO_XRayUSB.XRay_SENSOR_INFO TInfo;
+			int TResult = IO_XRayUSB.XRay_GetSensorInfoApi(this.mDeviceHandle(), out TInfo);
+			if (TResult != 0)
+			{
+				this.mShowDriverError("Get identification", TResult);
+				return;
+			}
+			string TText = "Size :\t\t" + TInfo.usWidth + " x " + TInfo.usHeight
+				+ "\nChip number :\t" + Form1.mCharsToString(TInfo.pcChipNumber) + "\nChip version :\t" + Form1.mCharsToString(TInfo.pcChipVersion)
+				+ "\nClient code :\t" + Form1.mCharsToString(TInfo.pcClientCode) + "\nClient variant :\t" + Form1.mCharsToString(TInfo.pcClientVar)
+				+ "\nSerial number :\t" + Form1.mCharsToString(TInfo.pcSerialNumber) + "\nID :\t\t" + Form1.mCharsToString(TInfo.pcID)
+				+ "\nLaser ID :\t" + Form1.mCharsToString(TInfo.pcLaserUnicID)
+				+ "\nUser name :\t" + Form1.mCharsToString(TInfo.EepromInfo.pcUserName)
+				+ "\nSpare 1 :\t" + Form1.mCharsToHex(TInfo.EepromInfo.pcSpare1) + "\nSpare 2 :\t" + Form1.mCharsToHex(TInfo.EepromInfo.pcSpare2);
+			MessageBox.Show(TText, this.mDeviceName() + " identification", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+		}
+
+		private void tsmiAutoTest_Click(object sender, EventArgs e)
+		{
+			int TTestResult;
+			int TResult = IO_XRayUSB.XRay_AutoTestApi(this.mDeviceHandle(), IO_XRayUSB.XRAY_AUTO_TEST_1, out TTestResult);
+			if (TResult != 0)
+			{
+				this.mShowDriverError("Auto test", TResult);
+				return;
+			}
+			MessageBox.Show("Auto test 1 : " + (TTestResult == 0 ? "passed" : "failed (" + TTestResult + ")"), this.mDeviceName() + " auto test", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+		}
+
+		private void tsmiEepromWrite_Click(object sender, EventArgs e)
+		{
+			EEpromWriteParams TEepromDlg = new EEpromWriteParams();
+			if (DialogResult.OK == TEepromDlg.ShowDialog(this))
+			{
+				IO_XRayUSB.XRay_EEPROM_INFO TEeprom = new IO_XRayUSB.XRay_EEPROM_INFO();
+				TEeprom.pcUserName = new char[16];
+				TEepromDlg.mGetUserName().CopyTo(0, TEeprom.pcUserName, 0, Math.Min(15, TEepromDlg.mGetUserName().Length));
+				TEeprom.pcSpare1 = TEepromDlg.mGetHexBytes(TEepromDlg.mGetSpare1(), 16);
+				TEeprom.pcSpare2 = TEepromDlg.mGetHexBytes(TEepromDlg.mGetSpare2(), 32);
+				int TResult = IO_XRayUSB.XRay_SetSensorInfoApi(this.mDeviceHandle(), TEeprom);
+				if (TResult != 0)
+				{
+					this.mShowDriverError("Eeprom write", TResult);
+				}
+			}
+			TEepromDlg.Dispose();
+		}
+
+		private void tsmiConfigure_Click(object sender, EventArgs e)
+		{
+			DeviceConfiguration TConfigurationDlg = new DeviceConfiguration();
+			if (DialogResult.OK == TConfigurationDlg.ShowDialog(this))
+			{
+				IO_XRayUSB.XRay_PARAM_DEMONIAC TParam;
+				int TResult = IO_XRayUSB.XRay_GetParametersApi(this.mDeviceHandle(), out TParam, this.aSensorType);
+				if (TResult == 0)
+				{
+					TParam.nIntegerMode = TConfigurationDlg.mGetIntegerMode();
+					TParam.nIntegrationTime = TConfigurationDlg.mGetIntegrationTime();
+					TParam.nBiningMode = TConfigurationDlg.mGetBiningMode();
+					TParam.nTriggerMode = TConfigurationDlg.mGetTriggerMode();
+					TParam.nTriggeringLevel = TConfigurationDlg.mGetTriggerModeLevel();
+					TParam.nChainOffsetSelection = TConfigurationDlg.mGetChainOffsetSelection() ? 1 : 0;
+					TParam.nManualChainOffset = TConfigurationDlg.mGetChainOffset();
+					TParam.nAutoRearm = TConfigurationDlg.mGetAutoRearm() ? 1 : 0;
+					TParam.nGain = TConfigurationDlg.mGetGain();
+					TResult = IO_XRayUSB.XRay_SetParametersApi(this.mDeviceHandle(), ref TParam, this.aSensorType);
+				}
+				if (TResult != 0)
+				{
+					this.mShowDriverError("Configure", TResult);
+				}
+				else
+				{
+					this.aAutoRearm = TConfigurationDlg.mGetAutoRearm();
+					this.m_bBinning = (TParam.nBiningMode == 1);
+					this.tsslDeviceStatus.Text = this.mDeviceName() + " : \"Configured\"";
+				}
+			}
+			TConfigurationDlg.Dispose();
+		}
+
+		private void mArmDevice(EXRayArmDeviceMode pMode)
+		{
+			int TResult = IO_XRayUSB.XRay_ArmDeviceApi(this.mDeviceHandle(), (int)pMode);
+			if (TResult != 0)
+			{
+				this.mShowDriverError("Arm", TResult);
+				return;
+			}
+			this.aArmMode = pMode;
+			this.aDeviceArmed = true;
+			this.aAquiringCancelled = false;
+			this.aAquiringError = false;
+			this.mEnableDeviceRelatedMenuItem();
+			this.tsslDeviceStatus.Text = this.mDeviceName() + " : \"Armed\"";
+			this.aAquiringStatusWindow = new AquiringStatus();
+			this.aAquiringStatusWindow.btnCancel.Click += new EventHandler(this.mCancelAquiring);
+			this.aAquiringStatusWindow.mSetMessage("Waiting for XRay...");
+			this.aAquiringStatusWindow.Show(this);
+			this.aAquiringThread = new Thread(new ThreadStart(this.mAquiringProcess));
+			this.aAquiringThread.IsBackground = true;
+			this.aAquiringThread.Start();
+		}
+
+		private void mCancelAquiring(object sender, EventArgs e)
+		{
+			this.aAquiringCancelled = true;
+			IO_XRayUSB.XRay_DisarmDeviceApi(this.mDeviceHandle());
+		}
+
+		/// <summary>
+		/// Waits for the image on the acquiring thread, reads it, and hands it to the UI thread.
+		/// </summary>
+		private unsafe void mAquiringProcess()
+		{
+			IntPtr THandle = this.mDeviceHandle();
+			int TResult = IO_XRayUSB.XRay_WaitForImageApi(THandle, gWaitForImageTimeout);
+			int TImageFileSize = 0;
+			int TContextualDataSize = 0;
+			IO_XRayUSB.XRay_SENSOR_INFO TInfo = new IO_XRayUSB.XRay_SENSOR_INFO();
+			IO_XRayUSB.XRay_PARAM_DEMONIAC TParam;
+			if (TResult == 0)
+			{
+				IO_XRayUSB.XRay_GetImageFileSizeApi(THandle, out TImageFileSize);
+				IO_XRayUSB.XRay_GetContextualDatasSizeApi(THandle, out TContextualDataSize);
+				Marshal.FreeHGlobal(new IntPtr(NativeGlobals.g_pusPixelsForUsb));
+				NativeGlobals.g_pusPixelsForUsb = (ushort*)Marshal.AllocHGlobal(TImageFileSize);
+				IntPtr TContextualData = Marshal.AllocHGlobal(TContextualDataSize + 1);
+				TResult = IO_XRayUSB.XRay_GetImageFileApi(THandle, new IntPtr(NativeGlobals.g_pusPixelsForUsb), TImageFileSize, this.aContextualDataEnabled ? TContextualData : IntPtr.Zero, this.aContextualDataEnabled ? TContextualDataSize : 0);
+				if (TResult > 0)
+				{
+					this.vImageFileSize = TResult;
+					this.aContextualData = this.aContextualDataEnabled ? Marshal.PtrToStringAnsi(TContextualData) : string.Empty;
+					TResult = IO_XRayUSB.XRay_GetSensorInfoApi(THandle, out TInfo);
+				}
+				else if (TResult == 0)
+				{
+					TResult = -1;
+				}
+				Marshal.FreeHGlobal(TContextualData);
+				if (TResult == 0)
+				{
+					TResult = IO_XRayUSB.XRay_GetParametersApi(THandle, out TParam, this.aSensorType);
+					this.m_bBinning = (TParam.nBiningMode == 1);
+				}
+			}
+			this.aAquiringError = (TResult != 0);
+			int TWidth = this.m_bBinning ? TInfo.usWidth / 2 : TInfo.usWidth;
+			int THeight = this.m_bBinning ? TInfo.usHeight / 2 : TInfo.usHeight;
+			this.BeginInvoke(new MethodInvoker(delegate { this.mAquiringDone(TResult, TWidth, THeight); }));
+		}
+
+		private unsafe void mAquiringDone(int pResult, int pWidth, int pHeight)
+		{
+			this.aDeviceArmed = false;
+			this.aAquiringStatusWindow.Close();
+			this.aAquiringStatusWindow = null;
+			this.mEnableDeviceRelatedMenuItem();
+			if (this.aAquiringCancelled)
+			{
+				this.tsslDeviceStatus.Text = this.mDeviceName() + " : \"Acquisition cancelled\"";
+				return;
+			}
+			if (this.aAquiringError)
+			{
+				this.tsslDeviceStatus.Text = this.mDeviceName() + " : " + Form1.mResultToString(pResult);
+				this.mShowDriverError("Acquisition", pResult);
+				return;
+			}
+			this.aImageWidth = pWidth;
+			this.aImageHeight = pHeight;
+			this.aImageBitDepth = 12;
+			this.TreatImage();
+			this.mEnablePictureRelatedMenuItem(true);
+			this.tsslDeviceStatus.Text = this.mDeviceName() + " : \"Image acquired\"";
+			this.mShowStatistics();
+			if (this.m_bImagesAcquisition)
+			{
+				this.mSaveAcquiredImage();
+			}
+			if (this.aAutoRearm || this.m_bImageAcqForceRearm)
+			{
+				this.mArmDevice(this.aArmMode);
+			}
+		}
+
+		private void mShowStatistics()
+		{
+			if (!this.m_bEnableStatistics)
+			{
+				return;
+			}
+			int TMin;
+			int TMax;
+			double TMean;
+			double TStdDev;
+			IO_XRayUSB.tExposureStatus TStatus;
+			int TResult = IO_XRayUSB.XRay_GetStatisticsApi(this.mDeviceHandle(), out TMin, out TMax, out TMean, out TStdDev, out TStatus);
+			if (TResult != 0)
+			{
+				this.toolStripStatusExpositionLevel.Text = "Statistics : " + Form1.mResultToString(TResult);
+				return;
+			}
+			string TLevel = (TStatus == IO_XRayUSB.tExposureStatus.eUnderExposure) ? "Under exposure" : ((TStatus == IO_XRayUSB.tExposureStatus.eOverExposure) ? "Over exposure" : "Good exposure");
+			this.toolStripStatusExpositionLevel.Text = string.Format("{0} (min {1}, max {2}, mean {3:F1})", TLevel, TMin, TMax, TMean);
+		}
+
+		private void mSendStatisticsParameters()
+		{
+			int TResult = IO_XRayUSB.XRay_SetStatisticsParametersApi(this.mDeviceHandle(), this.m_nRoiX, this.m_nRoiY, this.m_nRoiWidth, this.m_nRoiHeight, this.m_nMinExposureLsb, this.m_nMaxExposureLsb, this.m_bExcludeCutCorners ? 1 : 0);
+			if (TResult == 0)
+			{
+				TResult = IO_XRayUSB.XRay_EnableStatisticsApi(this.mDeviceHandle(), this.m_bEnableStatistics ? 1 : 0);
+			}
+			if (TResult != 0)
+			{
+				this.mShowDriverError("Image statistics", TResult);
+			}
+		}
+
+		private void imageStatisticsToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			ImageStatistics TStatisticsDlg = new ImageStatistics();
+			TStatisticsDlg.checkBoxEnableStatistics.Checked = this.m_bEnableStatistics;
+			TStatisticsDlg.numericUpDownRoiX.Value = this.m_nRoiX;
+			TStatisticsDlg.numericUpDownRoiY.Value = this.m_nRoiY;
+			TStatisticsDlg.numericUpDownRoiWidth.Value = this.m_nRoiWidth;
+			TStatisticsDlg.numericUpDownRoiHeight.Value = this.m_nRoiHeight;
+			TStatisticsDlg.numericUpDownMinExposure.Value = this.m_nMinExposureLsb;
+			TStatisticsDlg.numericUpDownMaxExposure.Value = this.m_nMaxExposureLsb;
+			TStatisticsDlg.checkBoxExcludeCutCorners.Checked = this.m_bExcludeCutCorners;
+			if (DialogResult.OK == TStatisticsDlg.ShowDialog(this))
+			{
+				this.m_bEnableStatistics = TStatisticsDlg.checkBoxEnableStatistics.Checked;
+				this.m_nRoiX = (int)TStatisticsDlg.numericUpDownRoiX.Value;
+				this.m_nRoiY = (int)TStatisticsDlg.numericUpDownRoiY.Value;
+				this.m_nRoiWidth = (int)TStatisticsDlg.numericUpDownRoiWidth.Value;
+				this.m_nRoiHeight = (int)TStatisticsDlg.numericUpDownRoiHeight.Value;
+				this.m_nMinExposureLsb = (int)TStatisticsDlg.numericUpDownMinExposure.Value;
+				this.m_nMaxExposureLsb = (int)TStatisticsDlg.numericUpDownMaxExposure.Value;
+				this.m_bExcludeCutCorners = TStatisticsDlg.checkBoxExcludeCutCorners.Checked;
+				RegistryKey registrySubKey = Application.UserAppDataRegistry.CreateSubKey("Parameters");
+				registrySubKey.SetValue("EnableStatistics", this.m_bEnableStatistics ? "1" : "0");
+				registrySubKey.SetValue("RoiX", this.m_nRoiX.ToString());
+				registrySubKey.SetValue("RoiY", this.m_nRoiY.ToString());
+				registrySubKey.SetValue("RoiWidth", this.m_nRoiWidth.ToString());
+				registrySubKey.SetValue("Height", this.m_nRoiHeight.ToString());
+				registrySubKey.SetValue("MinExposureLsb", this.m_nMinExposureLsb.ToString());
+				registrySubKey.SetValue("MaxExposureLsb", this.m_nMaxExposureLsb.ToString());
+				registrySubKey.SetValue("ExcludeCutCorners", this.m_bExcludeCutCorners ? "1" : "0");
+				this.mSendStatisticsParameters();
+				if (!this.m_bEnableStatistics)
+				{
+					this.toolStripStatusExpositionLevel.Text = "Exposition Level";
+				}
+			}
+			TStatisticsDlg.Dispose();
+		}
+
+		private void tsmiAdvancedParameters_Click(object sender, EventArgs e)
+		{
+			int TXFilterDetection;
+			int TClockPixelRatio = 0;
+			int TResult = IO_XRayUSB.XRay_GetParametersExtApi(this.mDeviceHandle(), IO_XRayUSB.X_FILTER_DETECTION_ADDRESS, out TXFilterDetection);
+			if (TResult == 0)
+			{
+				TResult = IO_XRayUSB.XRay_GetParametersExtApi(this.mDeviceHandle(), IO_XRayUSB.CLOCK_PIXEL_TO_DETX_RATIO_ADDRESS, out TClockPixelRatio);
+			}
+			if (TResult != 0)
+			{
+				this.mShowDriverError("Advanced parameters read", TResult);
+				return;
+			}
+			AdvancedParameters TAdvancedDlg = new AdvancedParameters();
+			TAdvancedDlg.numericUpDownXFilterDetection.Value = TXFilterDetection;
+			TAdvancedDlg.numericUpDownClockPixelRatio.Value = TClockPixelRatio;
+			if (DialogResult.OK == TAdvancedDlg.ShowDialog(this))
+			{
+				TResult = IO_XRayUSB.XRay_SetParametersExtApi(this.mDeviceHandle(), IO_XRayUSB.X_FILTER_DETECTION_ADDRESS, (int)TAdvancedDlg.numericUpDownXFilterDetection.Value);
+				if (TResult == 0)
+				{
+					TResult = IO_XRayUSB.XRay_SetParametersExtApi(this.mDeviceHandle(), IO_XRayUSB.CLOCK_PIXEL_TO_DETX_RATIO_ADDRESS, (int)TAdvancedDlg.numericUpDownClockPixelRatio.Value);
+				}
+				if (TResult != 0)
+				{
+					this.mShowDriverError("Advanced parameters write", TResult);
+				}
+			}
+			TAdvancedDlg.Dispose();
+		}
+
+		private void logToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			Log TLogDlg = new Log(this.m_strLogFolderName, this.m_strLogFileName, this.m_bLogTrunc, this.m_bLogLimitMaxFileSize, this.m_nLogMaxFileSize, this.m_bLogEnable, this.m_bLogCreated);
+			if (DialogResult.OK == TLogDlg.ShowDialog(this))
+			{
+				bool TLogEnable = this.m_bLogEnable;
+				tLogAction TAction = tLogAction.ACTION_UNDEFINE;
+				TLogDlg.GetLogInfo(ref this.m_strLogFolderName, ref this.m_strLogFileName, ref this.m_bLogTrunc, ref this.m_bLogLimitMaxFileSize, ref this.m_nLogMaxFileSize, ref TLogEnable, ref TAction);
+				int TResult = 0;
+				switch (TAction)
+				{
+				case tLogAction.ACTION_CREATE:
+					TResult = IO_XRayUSB.XRay_CreateLogFileApi(this.m_strLogFolderName + "\\" + this.m_strLogFileName, this.m_bLogTrunc ? 1 : 0, this.m_bLogLimitMaxFileSize ? 1 : 0, this.m_nLogMaxFileSize);
+					this.m_bLogCreated = (TResult == 0);
+					this.m_bLogEnable = (TResult == 0);
+					RegistryKey registrySubKey = Application.UserAppDataRegistry.CreateSubKey("Parameters");
+					registrySubKey.SetValue("LogFolder", this.m_strLogFolderName);
+					registrySubKey.SetValue("LogFileName", this.m_strLogFileName);
+					registrySubKey.SetValue("LogTrunc", this.m_bLogTrunc ? "1" : "0");
+					registrySubKey.SetValue("LogLimitMaxFileSize", this.m_bLogLimitMaxFileSize ? "1" : "0");
+					registrySubKey.SetValue("LogMaxFileSize", this.m_nLogMaxFileSize.ToString());
+					break;
+				case tLogAction.ACTION_ENABLE_DISABLE:
+					TResult = IO_XRayUSB.XRay_ActivateLogApi(TLogEnable ? 1 : 0);
+					if (TResult == 0)
+					{
+						this.m_bLogEnable = TLogEnable;
+					}
+					break;
+				case tLogAction.ACTION_CLOSE:
+					TResult = IO_XRayUSB.XRay_CloseLogFileApi();
+					this.m_bLogCreated = false;
+					this.m_bLogEnable = false;
+					break;
+				}
+				if (TResult != 0)
+				{
+					this.mShowDriverError("Log", TResult);
+				}
+			}
+			TLogDlg.Dispose();
+		}
+
+		/// <summary>
+		/// Replaces the 16-bit image buffer with pSize bytes; the picture is then built from it.
+		/// </summary>
+		private unsafe void mSetImageBuffer(int pSize, int pWidth, int pHeight, int pBitDepth)
+		{
+			Marshal.FreeHGlobal(new IntPtr(NativeGlobals.g_pusPixelsForUsb));
+			NativeGlobals.g_pusPixelsForUsb = (ushort*)Marshal.AllocHGlobal(pSize);
+			this.vImageFileSize = pSize;
+			this.aImageWidth = pWidth;
+			this.aImageHeight = pHeight;
+			this.aImageBitDepth = pBitDepth;
+		}
+
+		private unsafe void tsmiOpenImage_Click(object sender, EventArgs e)
+		{
+			if (DialogResult.OK == this.ofdOpenDialog.ShowDialog(this))
+			{
+				Bitmap TBitmap = new Bitmap(this.ofdOpenDialog.FileName);
+				this.mSetImageBuffer(TBitmap.Width * TBitmap.Height * 2, TBitmap.Width, TBitmap.Height, 16);
+				for (int TY = 0; TY < TBitmap.Height; TY++)
+				{
+					for (int TX = 0; TX < TBitmap.Width; TX++)
+					{
+						NativeGlobals.g_pusPixelsForUsb[TY * TBitmap.Width + TX] = this.mGrayColorToGrayScale(TBitmap.GetPixel(TX, TY).R);
+					}
+				}
+				this.aImage = TBitmap;
+				this.pctbxPicture.Image = this.aImage;
+				this.mEnablePictureRelatedMenuItem(true);
+				if (this.tsmiActivateProcessingToolStripMenuItem.Checked)
+				{
+					this.TreatImage();
+				}
+			}
+		}
+
+		private unsafe void openRawFileToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			IO_XRayUSB.XRay_SENSOR_INFO TInfo = new IO_XRayUSB.XRay_SENSOR_INFO();
+			if (!this.aDeviceOpened || IO_XRayUSB.XRay_GetSensorInfoApi(this.mDeviceHandle(), out TInfo) != 0)
+			{
+				MessageBox.Show("\tError :\tA sensor must be open to know the raw image size\n", "Error...", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return;
+			}
+			OpenFileDialog TOpenDlg = new OpenFileDialog();
+			TOpenDlg.Filter = "XRay raw Files|*.raw|All Files|*.*";
+			if (DialogResult.OK == TOpenDlg.ShowDialog(this))
+			{
+				byte[] TBytes = File.ReadAllBytes(TOpenDlg.FileName);
+				int TWidth = TInfo.usWidth;
+				int THeight = TInfo.usHeight;
+				if (TBytes.Length == (TWidth / 2) * (THeight / 2) * 2)
+				{
+					TWidth /= 2;
+					THeight /= 2;
+				}
+				else if (TBytes.Length != TWidth * THeight * 2)
+				{
+					MessageBox.Show("\tError :\tThe file size does not match the sensor image size\n", "Error...", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					return;
+				}
+				this.mSetImageBuffer(TBytes.Length, TWidth, THeight, 12);
+				Marshal.Copy(TBytes, 0, new IntPtr(NativeGlobals.g_pusPixelsForUsb), TBytes.Length);
+				this.TreatImage();
+				this.mEnablePictureRelatedMenuItem(true);
+			}
+		}
+
+		private void tsmiSaveImage_Click(object sender, EventArgs e)
+		{
+			if (DialogResult.OK == this.sfdSaveDialog.ShowDialog(this))
+			{
+				this.pctbxPicture.Image.Save(this.sfdSaveDialog.FileName, this.sfdSaveDialog.FilterIndex == 2 ? ImageFormat.Tiff : ImageFormat.Bmp);
+			}
+		}
+
+		private void DisplayProcessingDlgImageSize()
+		{
+			this.m_pDlgProcessing.textBoxImageSize.Text = this.aImageWidth + " x " + this.aImageHeight;
+		}
+
+		/// <summary>
+		/// Shows the image buffer, run through the processing plug-in while Activate Processing is
+		/// checked. The plug-in works at the image's bit depth, and the picture shows the 12-bit
+		/// levels that CreateBitmapFromImage maps.
+		/// </summary>
+		private unsafe void TreatImage()
+		{
+			if (this.vImageFileSize <= 0 || NativeGlobals.g_pusPixelsForUsb == null)
+			{
+				return;
+			}
+			if (this.m_pDlgProcessing != null)
+			{
+				this.DisplayProcessingDlgImageSize();
+			}
+			ushort* TPixels = NativeGlobals.g_pusPixelsForUsb;
+			this.toolStripStatusProcessing.Text = "Processing off";
+			if (this.tsmiActivateProcessingToolStripMenuItem.Checked && NativeGlobals.g_ProcessingFunction != null)
+			{
+				Marshal.FreeHGlobal(new IntPtr(this.m_pusProcessingImage));
+				this.m_pusProcessingImage = (ushort*)Marshal.AllocHGlobal(this.vImageFileSize);
+				int TFlags = (this.m_bFfc ? 1 : 0) | (this.m_bDirectXremoval ? 2 : 0) | (this.m_bHistogram ? 4 : 0) | (this.m_bSharpness ? 8 : 0) | (this.m_bContrast ? 16 : 0) | (this.m_bDisplayEnhancement ? 32 : 0) | (this.m_bInversion ? 64 : 0) | (this.m_bPreview ? 128 : 0);
+				double* TParams = stackalloc double[11];
+				TParams[0] = this.m_dNoiseThresholdCorrection;
+				TParams[1] = this.m_dHistoStretchLowerTreshold;
+				TParams[2] = this.m_dHistoStretchUpperTreshold;
+				TParams[3] = this.m_dSharpnessStrength;
+				TParams[4] = this.m_dSharpnessLowPassFilterStrength;
+				TParams[5] = this.m_dContrastEqualizationStrength;
+				TParams[6] = this.m_dContrastWindowsSize;
+				TParams[7] = this.m_dContrastSaturation;
+				TParams[8] = this.m_dDisplayEnhancementCurve;
+				TParams[9] = this.m_dDisplayEnhancementTranslation;
+				TParams[10] = this.m_dDisplayEnhancementSaturation;
+				NativeGlobals.ProcessingFunction TFunction = (NativeGlobals.ProcessingFunction)Marshal.GetDelegateForFunctionPointer(new IntPtr(NativeGlobals.g_ProcessingFunction), typeof(NativeGlobals.ProcessingFunction));
+				int TResult = TFunction(NativeGlobals.g_pusPixelsForUsb, this.m_pusProcessingImage, this.aImageWidth, this.aImageHeight, this.aImageBitDepth, TFlags, TParams);
+				if (TResult == 0)
+				{
+					TPixels = this.m_pusProcessingImage;
+					this.toolStripStatusProcessing.Text = "Processing on";
+				}
+				else
+				{
+					this.toolStripStatusProcessing.Text = "Processing : " + Form1.mResultToString(TResult);
+				}
+			}
+			ushort* TShown = TPixels;
+			if (this.aImageBitDepth > 12)
+			{
+				TShown = (ushort*)Marshal.AllocHGlobal(this.vImageFileSize);
+				for (int TIndex = 0; TIndex < this.vImageFileSize / 2; TIndex++)
+				{
+					TShown[TIndex] = (ushort)(TPixels[TIndex] >> (this.aImageBitDepth - 12));
+				}
+			}
+			this.CreateBitmapFromImage(TShown, (uint)this.aImageWidth, (uint)this.aImageHeight, (uint)this.vImageFileSize);
+			if (TShown != TPixels)
+			{
+				Marshal.FreeHGlobal(new IntPtr(TShown));
+			}
+			this.pctbxPicture.Image = this.aImage;
+		}
+
+		private unsafe void tsmiShowUSBPluggedDevices_Click(object sender, EventArgs e)
+		{
+			int TResult;
+			if (this.tsmiShowUSBPluggedDevices.Checked)
+			{
+				myCALLBACKDelegate TNotification = new myCALLBACKDelegate(Form1.CallBackNotification);
+				Form1.gch = GCHandle.Alloc(TNotification);
+				TResult = IO_XRayUSB.XRay_RegisterCallBackPlugDeviceApi(TNotification);
+			}
+			else
+			{
+				TResult = IO_XRayUSB.XRay_UnregisterCallBackApi((MulticastDelegate)Form1.gch.Target);
+				Form1.gch.Free();
+			}
+			if (TResult != 0)
+			{
+				this.mShowDriverError("Show USB plugged devices", TResult);
+			}
+		}
+
+		/// <summary>
+		/// Writes the 16-bit pixels to a 16-bit PGM file (its size in its header) and starts the
+		/// external viewer with it.
+		/// </summary>
+		private unsafe void SendToExternalViewer(ushort* pusPixels)
+		{
+			string TFileName = Path.Combine(Path.GetTempPath(), "IntraOralUsbImage" + (int)this.aThreadNb + ".pgm");
+			using (FileStream TFileStream = new FileStream(TFileName, FileMode.Create))
+			{
+				byte[] THeader = System.Text.Encoding.ASCII.GetBytes("P5\n" + this.aImage.Width + " " + this.aImage.Height + "\n4095\n");
+				TFileStream.Write(THeader, 0, THeader.Length);
+				for (int TIndex = 0; TIndex < this.aImage.Width * this.aImage.Height; TIndex++)
+				{
+					TFileStream.WriteByte((byte)(pusPixels[TIndex] >> 8));
+					TFileStream.WriteByte((byte)pusPixels[TIndex]);
+				}
+			}
+			try
+			{
+				Process.Start(new ProcessStartInfo(this.m_strExternalViewerPath, "\"" + TFileName + "\"") { UseShellExecute = false });
+			}
+			catch (Exception exception)
+			{
+				MessageBox.Show("\tError :\tExternal viewer \"" + this.m_strExternalViewerPath + "\": " + exception.Message + "\n", "Error...", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+			}
+		}
+
+		private void mSendSensorConfig()
+		{
+			foreach (string TLine in this.m_ArrayStrSensorConfig)
+			{
+				string[] TFields = TLine.Split(new char[] { ' ', '\t', '=', ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
+				if (TFields.Length < 2)
+				{
+					continue;
+				}
+				int TResult = IO_XRayUSB.XRay_SetParametersExtApi(this.mDeviceHandle(), Form1.mParseNumber(TFields[0]), Form1.mParseNumber(TFields[1]));
+				if (TResult != 0)
+				{
+					this.mShowDriverError("Sensor configuration \"" + TLine + "\"", TResult);
+				}
+			}
+		}
+
+		private static int mParseNumber(string pText)
+		{
+			return pText.StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? Convert.ToInt32(pText.Substring(2), 16) : Convert.ToInt32(pText);
+		}
+
+		private void sensorConfigurationToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			SensorConfiguration TConfigDlg = new SensorConfiguration();
+			TConfigDlg.checkBoxEnableSensorConfig.Checked = this.m_bEnableSensorConfig;
+			TConfigDlg.textBoxSensorConfigFile.Text = this.m_strSensorConfigFilePath;
+			if (DialogResult.OK == TConfigDlg.ShowDialog(this))
+			{
+				this.m_bEnableSensorConfig = TConfigDlg.checkBoxEnableSensorConfig.Checked;
+				this.m_strSensorConfigFilePath = TConfigDlg.textBoxSensorConfigFile.Text;
+				this.m_ArrayStrSensorConfig = File.Exists(this.m_strSensorConfigFilePath) ? File.ReadAllLines(this.m_strSensorConfigFilePath) : new string[0];
+				if (this.m_bEnableSensorConfig && this.m_ArrayStrSensorConfig.Length == 0)
+				{
+					MessageBox.Show("\tError :\tThe sensor configuration file \"" + this.m_strSensorConfigFilePath + "\" is empty or missing\n", "Error...", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					this.m_bEnableSensorConfig = false;
+				}
+				else if (this.m_bEnableSensorConfig && this.aDeviceOpened)
+				{
+					this.mSendSensorConfig();
+				}
+			}
+			TConfigDlg.Dispose();
+		}
+
+		private void imagesAcquisitionToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			ImagesAcquisition TAcquisitionDlg = new ImagesAcquisition();
+			TAcquisitionDlg.checkBoxImagesAcquisition.Checked = this.m_bImagesAcquisition;
+			TAcquisitionDlg.numericUpDownNbImages.Value = Math.Max(1, this.m_nNbImagesToAquire);
+			TAcquisitionDlg.textBoxImagesOutputFolder.Text = this.m_strImagesOutputFolder;
+			TAcquisitionDlg.checkBoxGenerateFfc.Checked = this.m_bGenerateFfc;
+			TAcquisitionDlg.textBoxFfcCalculatorPath.Text = this.m_strFfcCalulatorPath;
+			TAcquisitionDlg.textBoxFfcFileName.Text = this.m_strFfcFileName;
+			TAcquisitionDlg.textBoxFfcOutputFolder.Text = this.m_strFfcOutputFolder;
+			TAcquisitionDlg.checkBoxStripeHpFilter.Checked = this.m_bStripeHpFilter;
+			if (DialogResult.OK == TAcquisitionDlg.ShowDialog(this))
+			{
+				this.m_bImagesAcquisition = TAcquisitionDlg.checkBoxImagesAcquisition.Checked;
+				this.m_nNbImagesToAquire = (int)TAcquisitionDlg.numericUpDownNbImages.Value;
+				this.m_strImagesOutputFolder = TAcquisitionDlg.textBoxImagesOutputFolder.Text;
+				this.m_bGenerateFfc = TAcquisitionDlg.checkBoxGenerateFfc.Checked;
+				this.m_strFfcCalulatorPath = TAcquisitionDlg.textBoxFfcCalculatorPath.Text;
+				this.m_strFfcFileName = TAcquisitionDlg.textBoxFfcFileName.Text;
+				this.m_strFfcOutputFolder = TAcquisitionDlg.textBoxFfcOutputFolder.Text;
+				this.m_bStripeHpFilter = TAcquisitionDlg.checkBoxStripeHpFilter.Checked;
+				this.m_nNbAcquiredImages = 0;
+				this.m_bImageAcqForceRearm = false;
+				RegistryKey registrySubKey = Application.UserAppDataRegistry.CreateSubKey("Parameters");
+				registrySubKey.SetValue("EnableImagesAcquisition", this.m_bImagesAcquisition ? "1" : "0");
+				registrySubKey.SetValue("NbImagesToAquire", this.m_nNbImagesToAquire.ToString());
+				registrySubKey.SetValue("ImagesOutputFolder", this.m_strImagesOutputFolder);
+				registrySubKey.SetValue("GenerateFfc", this.m_bGenerateFfc ? "1" : "0");
+				registrySubKey.SetValue("FfcCalulatorPath", this.m_strFfcCalulatorPath);
+				registrySubKey.SetValue("FfcFileName", this.m_strFfcFileName);
+				registrySubKey.SetValue("FfcOutputFolder", this.m_strFfcOutputFolder);
+				registrySubKey.SetValue("StripeHpFilter", this.m_bStripeHpFilter ? "1" : "0");
+			}
+			TAcquisitionDlg.Dispose();
+		}
+
+		/// <summary>
+		/// Saves the new image as a raw file of the images acquisition and asks for a re-arm until
+		/// the number is reached; then starts the FFC calculator on those images when set.
+		/// </summary>
+		private unsafe void mSaveAcquiredImage()
+		{
+			this.m_nNbAcquiredImages++;
+			byte[] TBytes = new byte[this.vImageFileSize];
+			Marshal.Copy(new IntPtr(NativeGlobals.g_pusPixelsForUsb), TBytes, 0, this.vImageFileSize);
+			File.WriteAllBytes(this.m_strImagesOutputFolder + "\\" + string.Format("Image_{0:D4}.raw", this.m_nNbAcquiredImages), TBytes);
+			this.m_bImageAcqForceRearm = (this.m_nNbAcquiredImages < this.m_nNbImagesToAquire);
+			if (this.m_bImageAcqForceRearm)
+			{
+				return;
+			}
+			this.m_nNbAcquiredImages = 0;
+			if (this.m_bGenerateFfc)
+			{
+				string TArguments = string.Format("\"{0}\" \"{1}\" \"{2}\" {3} {4}", this.m_strImagesOutputFolder, this.m_strFfcFileName, this.m_strFfcOutputFolder, this.m_bStripeHpFilter ? 1 : 0, this.m_bBinning ? 1 : 0);
+				try
+				{
+					Process.Start(new ProcessStartInfo(this.m_strFfcCalulatorPath, TArguments) { UseShellExecute = false }).WaitForExit();
+					this.tsslDeviceStatus.Text = this.mDeviceName() + " : \"FFC generated\"";
+				}
+				catch (Exception exception)
+				{
+					MessageBox.Show("\tError :\tFFC calculator \"" + this.m_strFfcCalulatorPath + "\": " + exception.Message + "\n", "Error...", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				}
+			}
+		}
 	}
 }

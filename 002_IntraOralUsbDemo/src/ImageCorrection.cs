@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using IO_XRayUSB_CSharp;
 
 namespace IntraOralUsbDemo
 {
@@ -14,6 +15,20 @@ namespace IntraOralUsbDemo
     private bool m_bRedPandaModelName;
     private System.Windows.Forms.CheckBox checkBoxImgBinned;
     private String aCorrectionFile;
+
+    unsafe public ImageCorrection(bool pEnabled, String pCorrectionFile, void* pDeviceHandle, bool pRedPandaModelName, ushort* pOffsetTable, ushort* pGainTable, ushort* pDefectTable)
+    {
+      InitializeComponent();
+
+      aEnabled = pEnabled;
+      aCorrectionFile = pCorrectionFile;
+      aDeviceHandle = pDeviceHandle;
+      m_bRedPandaModelName = pRedPandaModelName;
+
+      txtbxCorrectionImageFile.Text = pCorrectionFile;
+      rdbtnEnableImageCorrection.Checked = pEnabled;
+      mEnableRawImageFileCorrection(pEnabled);
+    }
 
     #region Components & Methods
 
@@ -384,6 +399,40 @@ namespace IntraOralUsbDemo
       {
         txtbxImageFileToApplyCorrection.Text = ofdOpenDialog.FileName;
       }
+    }
+
+    /// <summary>
+    /// Correcting a raw file is offered only while a correction is applied.
+    /// </summary>
+    private void mEnableRawImageFileCorrection(bool pEnable)
+    {
+      grpbxApplyCorrectionToImageFile.Enabled = pEnable;
+      lblImageFileToApplyCorrection.Enabled = pEnable;
+      txtbxImageFileToApplyCorrection.Enabled = pEnable;
+      btnOpenImageFile.Enabled = pEnable;
+    }
+
+    unsafe private void btnApplyImageCorrectionEnabling_Click(object sender, EventArgs e)
+    {
+      // Enabling loads the correction file; disabling loads none, which turns the correction off.
+      bool lEnable = rdbtnEnableImageCorrection.Checked;
+      int lResult = IO_XRayUSB.XRay_LoadCorrectionImageFileApi(new IntPtr(aDeviceHandle), lEnable ? txtbxCorrectionImageFile.Text : null);
+
+      MessageBox.Show("Image correction " + (lEnable ? "enabling" : "disabling") + " : " + mResultToString(lResult), "Image correction", MessageBoxButtons.OK, (lResult == 0) ? MessageBoxIcon.Asterisk : MessageBoxIcon.Hand);
+
+      if (lResult == 0)
+      {
+        aEnabled = lEnable;
+        aCorrectionFile = txtbxCorrectionImageFile.Text;
+        mEnableRawImageFileCorrection(lEnable);
+      }
+    }
+
+    unsafe private void btnApplyCorrectionToRawImageFile_Click(object sender, EventArgs e)
+    {
+      int lResult = IO_XRayUSB.XRay_ApplyCorrectionToImageApi(new IntPtr(aDeviceHandle), txtbxImageFileToApplyCorrection.Text, checkBoxImgBinned.Checked ? 1 : 0);
+
+      MessageBox.Show("Correction of " + txtbxImageFileToApplyCorrection.Text + " : " + mResultToString(lResult), "Image correction", MessageBoxButtons.OK, (lResult == 0) ? MessageBoxIcon.Asterisk : MessageBoxIcon.Hand);
     }
   }
 }

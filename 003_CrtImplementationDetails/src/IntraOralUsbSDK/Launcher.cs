@@ -7,6 +7,7 @@ namespace IntraOralUsbSDK
     
     using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
+    using IntraOralUsbDemo;
     
     public partial class Launcher : Form
     {
