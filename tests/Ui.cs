@@ -1,0 +1,157 @@
+using System;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using IntraOralUsbDemo;
+
+namespace IntraOralUsb.Tests
+{
+	/// <summary>
+	/// Drives the program's windows as a user does: runs a test body on its own STA thread,
+	/// clicks menu items by field name, and answers modal dialogs from a timer.
+	/// </summary>
+	internal static class Ui
+	{
+		public static void Run(Action pBody)
+		{
+			Exception TError = null;
+			Thread TThread = new Thread(delegate ()
+			{
+				try
+				{
+					pBody();
+				}
+				catch (Exception exception)
+				{
+					TError = exception;
+				}
+			});
+			TThread.SetApartmentState(ApartmentState.STA);
+			TThread.Start();
+			if (!TThread.Join(120000))
+			{
+				throw new TimeoutException("The UI test did not end");
+			}
+			if (TError != null)
+			{
+				throw new Exception("UI test failed", TError);
+			}
+		}
+
+		/// <summary>
+		/// Opens a device window of the launcher's first thread, runs the body, and disconnects
+		/// the sensor after, so that the next test finds it free.
+		/// </summary>
+		public static void WithWindow(Action<Form1> pBody)
+		{
+			Run(delegate ()
+			{
+				Form1 TForm = new Form1(tThreadNb.Thread1);
+				TForm.Show();
+				try
+				{
+					pBody(TForm);
+				}
+				finally
+				{
+					ToolStripMenuItem TDisconnect = Get<ToolStripMenuItem>(TForm, "tsmiDisconnect");
+					if (TDisconnect.Enabled)
+					{
+						TDisconnect.PerformClick();
+					}
+					TForm.Dispose();
+				}
+			});
+		}
+
+		public static T Get<T>(object pObject, string pName)
+		{
+			return (T)Field(pObject, pName).GetValue(pObject);
+		}
+
+		public static void Set(object pObject, string pName, object pValue)
+		{
+			Field(pObject, pName).SetValue(pObject, pValue);
+		}
+
+		private static FieldInfo Field(object pObject, string pName)
+		{
+			for (Type TType = pObject.GetType(); TType != null; TType = TType.BaseType)
+			{
+				FieldInfo TField = TType.GetField(pName, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+				if (TField != null)
+				{
+					return TField;
+				}
+			}
+			throw new MissingFieldException(pObject.GetType().Name, pName);
+		}
+
+		public static void Click(Form pForm, string pItemName)
+		{
+			Get<ToolStripMenuItem>(pForm, pItemName).PerformClick();
+		}
+
+		public static string Status(Form1 pForm)
+		{
+			return Get<ToolStripStatusLabel>(pForm, "tsslDeviceStatus").Text;
+		}
+
+		/// <summary>
+		/// Answers the next modal form whose type name is pTypeName (MessageBoxForm for a message
+		/// box) with pAnswer, which returns what to record; the form is then closed with pResult.
+		/// </summary>
+		public static Answer Expect(string pTypeName, Action<Form> pAnswer = null, DialogResult pResult = DialogResult.OK)
+		{
+			Answer TAnswer = new Answer();
+			System.Windows.Forms.Timer TTimer = new System.Windows.Forms.Timer();
+			TTimer.Interval = 50;
+			TTimer.Tick += delegate
+			{
+				foreach (Form TForm in Application.OpenForms)
+				{
+					if (TForm.GetType().Name == pTypeName && TForm.Visible && !TAnswer.Done)
+					{
+						TTimer.Stop();
+						TAnswer.Done = true;
+						FieldInfo TText = TForm.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+						TAnswer.Text = TText != null ? (string)TText.GetValue(TForm) : TForm.Text;
+						if (pAnswer != null)
+						{
+							pAnswer(TForm);
+						}
+						if (TForm.Visible)
+						{
+							TForm.DialogResult = pResult;
+							TForm.Close();
+						}
+						return;
+					}
+				}
+			};
+			TTimer.Start();
+			return TAnswer;
+		}
+
+		/// <summary>
+		/// Pumps the window's messages until pDone holds or the time runs out.
+		/// </summary>
+		public static bool WaitFor(Func<bool> pDone, int pMilliseconds = 15000)
+		{
+			DateTime TEnd = DateTime.Now.AddMilliseconds(pMilliseconds);
+			while (!pDone() && DateTime.Now < TEnd)
+			{
+				Application.DoEvents();
+				Thread.Sleep(10);
+			}
+			return pDone();
+		}
+
+		internal class Answer
+		{
+			public bool Done;
+
+			public string Text;
+		}
+	}
+}
