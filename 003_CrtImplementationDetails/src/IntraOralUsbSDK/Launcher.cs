@@ -62,16 +62,19 @@ namespace IntraOralUsbSDK
         
         public void Thread1Process()
         {
+            UiThreadLock.mEnter();
             Form1 form1 = new Form1(tThreadNb.Thread1);
             if (!form1.IsDisposed)
             {
                 form1.Text = "vellatix IntraOral USB Red Panda SDK Thread 1";
                 Application.Run(form1);
             }
+            UiThreadLock.mLeave();
         }
         
         public void Thread2Process()
         {
+            UiThreadLock.mEnter();
             Form1 form1 = new Form1(tThreadNb.Thread2);
             if (!form1.IsDisposed)
             {
@@ -82,6 +85,7 @@ namespace IntraOralUsbSDK
                 point.Y = point.Y + 200;
                 Application.Run(form1);
             }
+            UiThreadLock.mLeave();
         }
         
         [return: MarshalAs(UnmanagedType.U1)]
