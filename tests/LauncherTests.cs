@@ -47,7 +47,13 @@ namespace IntraOralUsb.Tests
 				for (int TTry = 0; TTry < 300 && TForms.Count < 2; TTry++)
 				{
 					Thread.Sleep(100);
-					TForms = Application.OpenForms.OfType<Form1>().Where(f => f.IsHandleCreated && f.Visible).ToList();
+					try
+					{
+						TForms = Application.OpenForms.OfType<Form1>().Where(f => f.IsHandleCreated && f.Visible && Ui.Status(f).EndsWith("\"Opened\"")).ToList();
+					}
+					catch (InvalidOperationException)
+					{
+					}
 				}
 				foreach (Form1 TForm in TForms)
 				{

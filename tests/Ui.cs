@@ -39,14 +39,14 @@ namespace IntraOralUsb.Tests
 		}
 
 		/// <summary>
-		/// Opens a device window of the launcher's first thread, runs the body, and disconnects
+		/// Opens a device window of a launcher thread (the first by default), runs the body, and disconnects
 		/// the sensor after, so that the next test finds it free.
 		/// </summary>
-		public static void WithWindow(Action<Form1> pBody)
+		public static void WithWindow(Action<Form1> pBody, tThreadNb pThreadNb = tThreadNb.Thread1)
 		{
 			Run(delegate ()
 			{
-				Form1 TForm = new Form1(tThreadNb.Thread1);
+				Form1 TForm = new Form1(pThreadNb);
 				TForm.Show();
 				try
 				{
