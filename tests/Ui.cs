@@ -1,8 +1,10 @@
 using System;
+using System.Drawing;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using IntraOralUsbDemo;
+using Xunit;
 
 namespace IntraOralUsb.Tests
 {
@@ -145,6 +147,32 @@ namespace IntraOralUsb.Tests
 				Thread.Sleep(10);
 			}
 			return pDone();
+		}
+
+		/// <summary>
+		/// Arms the sensor with the given Arm item and waits until the picture shows.
+		/// </summary>
+		public static Bitmap Acquire(Form1 pForm, string pArmItem = "tsmiArmNormal")
+		{
+			Click(pForm, pArmItem);
+			Assert.True(WaitFor(() => Status(pForm).EndsWith("\"Image acquired\"")), Status(pForm));
+			return (Bitmap)Get<PictureBox>(pForm, "pctbxPicture").Image;
+		}
+
+		/// <summary>
+		/// The mean grey level of a picture, over every seventh pixel.
+		/// </summary>
+		public static double Mean(Image pImage)
+		{
+			Bitmap TBitmap = (Bitmap)pImage;
+			double TSum = 0.0;
+			int TCount = 0;
+			for (int TIndex = 0; TIndex < TBitmap.Width * TBitmap.Height; TIndex += 7)
+			{
+				TSum += TBitmap.GetPixel(TIndex % TBitmap.Width, TIndex / TBitmap.Width).R;
+				TCount++;
+			}
+			return TSum / TCount;
 		}
 
 		internal class Answer
