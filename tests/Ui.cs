@@ -150,6 +150,19 @@ namespace IntraOralUsb.Tests
 		}
 
 		/// <summary>
+		/// Answers the next file dialog with pPath, as typed in its file name box.
+		/// </summary>
+		public static Answer ExpectFile(string pPath)
+		{
+			return Expect("DialogForm", delegate (Form pForm)
+			{
+				CommonDialog TDialog = Get<CommonDialog>(pForm, "owner");
+				Get<ComboBox>(TDialog, "fileNameComboBox").Text = pPath;
+				Get<Button>(TDialog, "openSaveButton").PerformClick();
+			});
+		}
+
+		/// <summary>
 		/// Arms the sensor with the given Arm item and waits until the picture shows.
 		/// </summary>
 		public static Bitmap Acquire(Form1 pForm, string pArmItem = "tsmiArmNormal")
