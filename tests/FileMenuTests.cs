@@ -1,0 +1,203 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using IntraOralUsbDemo;
+using IntraOralUsbSDK;
+using Xunit;
+
+namespace IntraOralUsb.Tests
+{
+	public class FileMenuTests
+	{
+		private static string NewPath(string pExtension)
+		{
+			return Path.Combine(Path.GetTempPath(), "IntraOralUsb" + Guid.NewGuid().ToString("N") + pExtension);
+		}
+
+		private static Image Picture(Form1 pForm)
+		{
+			return Ui.Get<PictureBox>(pForm, "pctbxPicture").Image;
+		}
+
+		[Fact]
+		public void AnOpenedTiffImageIsShownAndFillsTheRawBuffer()
+		{
+			string TTiff = NewPath(".tif");
+			string TRaw = NewPath(".raw");
+			using (Bitmap TBitmap = new Bitmap(40, 30))
+			{
+				for (int TX = 0; TX < 40; TX++)
+				{
+					for (int TY = 0; TY < 30; TY++)
+					{
+						TBitmap.SetPixel(TX, TY, Color.FromArgb(TX * 6, TX * 6, TX * 6));
+					}
+				}
+				TBitmap.Save(TTiff, ImageFormat.Tiff);
+			}
+			Ui.WithWindow(delegate (Form1 pForm)
+			{
+				Ui.ExpectFile(TTiff);
+				Ui.Click(pForm, "tsmiOpenImage");
+				Assert.Equal(new Size(40, 30), Picture(pForm).Size);
+				Assert.True(Ui.Get<ToolStripMenuItem>(pForm, "tsmiSaveRawFile").Enabled);
+				Ui.ExpectFile(TRaw);
+				Ui.Click(pForm, "tsmiSaveRawFile");
+			});
+			byte[] TBytes = File.ReadAllBytes(TRaw);
+			Assert.Equal(40 * 30 * 2, TBytes.Length);
+			Assert.Equal(10 * 6 * 257, BitConverter.ToUInt16(TBytes, 2 * (5 * 40 + 10)));
+			File.Delete(TTiff);
+			File.Delete(TRaw);
+		}
+
+		[Fact]
+		public void ARawFileOpensAtTheSensorsSizeOrHalvedWhenBinned()
+		{
+			string TRaw = NewPath(".raw");
+			Ui.WithWindow(delegate (Form1 pForm)
+			{
+				Bitmap TAcquired = Ui.Acquire(pForm, "tsmiArmTestImage");
+				Color TPixel = TAcquired.GetPixel(123, 456);
+				Ui.ExpectFile(TRaw);
+				Ui.Click(pForm, "tsmiSaveRawFile");
+				Ui.Acquire(pForm, "tsmiArmDarkImageOnly");
+				Ui.ExpectFile(TRaw);
+				Ui.Click(pForm, "openRawFileToolStripMenuItem");
+				Assert.Equal(new Size(600, 900), Picture(pForm).Size);
+				Assert.Equal(TPixel, ((Bitmap)Picture(pForm)).GetPixel(123, 456));
+				File.WriteAllBytes(TRaw, new byte[300 * 450 * 2]);
+				Ui.ExpectFile(TRaw);
+				Ui.Click(pForm, "openRawFileToolStripMenuItem");
+				Assert.Equal(new Size(300, 450), Picture(pForm).Size);
+				Ui.Click(pForm, "tsmiDisconnect");
+				Ui.Answer TError = Ui.Expect("MessageBoxForm");
+				Ui.Click(pForm, "openRawFileToolStripMenuItem");
+				Assert.Contains("A sensor must be open", TError.Text);
+			});
+			File.Delete(TRaw);
+		}
+
+		[Fact]
+		public void SaveToTiffWritesTheFormatItsFilterNames()
+		{
+			string TTiff = NewPath(".tif");
+			string TBmp = NewPath(".bmp");
+			Ui.WithWindow(delegate (Form1 pForm)
+			{
+				Ui.Acquire(pForm, "tsmiArmNormal");
+				SaveFileDialog TDialog = Ui.Get<SaveFileDialog>(pForm, "sfdSaveDialog");
+				TDialog.FilterIndex = 2;
+				Ui.ExpectFile(TTiff);
+				Ui.Click(pForm, "tsmiSaveImage");
+				TDialog.FilterIndex = 1;
+				Ui.ExpectFile(TBmp);
+				Ui.Click(pForm, "tsmiSaveImage");
+			});
+			using (Image TImage = Image.FromFile(TTiff))
+			{
+				Assert.Equal(ImageFormat.Tiff, TImage.RawFormat);
+				Assert.Equal(new Size(600, 900), TImage.Size);
+			}
+			Assert.Equal((byte)'B', File.ReadAllBytes(TBmp)[0]);
+			File.Delete(TTiff);
+			File.Delete(TBmp);
+		}
+
+		[Fact]
+		public void PropertiesShowThePicturesSize()
+		{
+			Ui.WithWindow(delegate (Form1 pForm)
+			{
+				Ui.Acquire(pForm, "tsmiArmNormal");
+				string TWidth = null;
+				Ui.Expect("PictureProperties", (Form pDialog) => TWidth = Ui.Get<Label>(pDialog, "lblWidth").Text + " " + Ui.Get<Label>(pDialog, "lblHeight").Text);
+				Ui.Click(pForm, "tsmiProperties");
+				Assert.Equal("Width :\t600 pixels Height :\t900 pixels", TWidth);
+			});
+		}
+
+		[Fact]
+		public void PrintLandsAsAPdfAndPreviewAndSetupShowTheDocument()
+		{
+			string TPdfFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "PDF");
+			Directory.CreateDirectory(TPdfFolder);
+			string[] TBefore = Directory.GetFiles(TPdfFolder);
+			Ui.WithWindow(delegate (Form1 pForm)
+			{
+				Ui.Acquire(pForm, "tsmiArmNormal");
+				PrintPreviewControl TPreview = null;
+				Ui.Expect("PrintPreviewDialog", (Form pDialog) => TPreview = pDialog.Controls.OfType<PrintPreviewControl>().First());
+				Ui.Click(pForm, "tsmiPrintPreview");
+				Assert.Same(Ui.Get<object>(pForm, "aPrintDocument"), TPreview.Document);
+				Ui.Answer TSetup = Ui.Expect("DialogForm");
+				Ui.Click(pForm, "tsmiPrintSetup");
+				Assert.True(TSetup.Done);
+				Ui.Expect("DialogForm");
+				Ui.Click(pForm, "tsmiPrint");
+			});
+			string TPdf = null;
+			for (int TTry = 0; TTry < 300 && TPdf == null; TTry++)
+			{
+				Thread.Sleep(100);
+				TPdf = Directory.GetFiles(TPdfFolder).Except(TBefore).FirstOrDefault(f => f.EndsWith(".pdf") && new FileInfo(f).Length > 0);
+			}
+			Assert.NotNull(TPdf);
+			Thread.Sleep(500);
+			Assert.InRange(new FileInfo(TPdf).Length, 10000, long.MaxValue);
+		}
+
+		[Fact]
+		public void FitInWindowStretchesThePictureAndUncheckingRestoresIt()
+		{
+			Ui.WithWindow(delegate (Form1 pForm)
+			{
+				Ui.Acquire(pForm, "tsmiArmNormal");
+				PictureBox TPicture = Ui.Get<PictureBox>(pForm, "pctbxPicture");
+				Ui.Click(pForm, "tsmiFitInWindow");
+				Assert.Equal(PictureBoxSizeMode.StretchImage, TPicture.SizeMode);
+				Assert.Equal(DockStyle.Fill, TPicture.Dock);
+				Ui.Click(pForm, "tsmiFitInWindow");
+				Assert.Equal(PictureBoxSizeMode.AutoSize, TPicture.SizeMode);
+				Assert.Equal(new Size(600, 900), TPicture.Size);
+			});
+		}
+
+		[Fact]
+		public void AboutShowsTheVersion()
+		{
+			Ui.WithWindow(delegate (Form1 pForm)
+			{
+				string TText = null;
+				Ui.Expect("About", (Form pDialog) => TText = Ui.Get<Label>(pDialog, "lblProduct").Text);
+				Ui.Click(pForm, "tsmiHelp");
+				Assert.EndsWith("\nVersion 1.0.0", TText);
+			});
+		}
+
+		[Fact]
+		public void ExitEndsTheProgram()
+		{
+			bool TLauncherOpen = true;
+			Ui.Run(delegate ()
+			{
+				Launcher TLauncher = new Launcher();
+				TLauncher.Show();
+				Ui.Expect("Form1", delegate (Form pForm)
+				{
+					Ui.Click(pForm, "tsmiDisconnect");
+					Ui.Click(pForm, "tsmiExit");
+				});
+				Ui.Get<Button>(TLauncher, "button1").PerformClick();
+				Ui.WaitFor(() => !TLauncher.Visible, 3000);
+				TLauncherOpen = TLauncher.Visible;
+				TLauncher.Dispose();
+			});
+			Assert.False(TLauncherOpen);
+		}
+	}
+}
