@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using System.Windows.Forms;
 
 namespace IntraOralUsbDemo
 {
@@ -44,14 +43,15 @@ namespace IntraOralUsbDemo
 		public static extern bool FreeLibrary(void* hModule);
 
 		/// <summary>
-		/// Loads the processing plug-in from the program's folder and finds its entry. Returns
-		/// false when either is missing; the caller frees a handle left behind.
+		/// Loads the processing plug-in and finds its entry. Given by name alone, the plug-in is
+		/// searched for in the program's folder first. Returns false when either is missing; the
+		/// caller frees a handle left behind.
 		/// </summary>
 		public static bool mLoadProcessingPluginDll()
 		{
 			if (NativeGlobals.g_ProcessingHandle == null)
 			{
-				NativeGlobals.g_ProcessingHandle = NativeGlobals.LoadLibraryW(Application.StartupPath + "\\" + NativeGlobals.ProcessingPluginDllName);
+				NativeGlobals.g_ProcessingHandle = NativeGlobals.LoadLibraryW(NativeGlobals.ProcessingPluginDllName);
 			}
 			if (NativeGlobals.g_ProcessingHandle == null)
 			{
