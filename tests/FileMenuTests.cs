@@ -126,7 +126,7 @@ namespace IntraOralUsb.Tests
 		{
 			string TPdfFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "PDF");
 			Directory.CreateDirectory(TPdfFolder);
-			string[] TBefore = Directory.GetFiles(TPdfFolder);
+			DateTime TStart = DateTime.Now.AddSeconds(-1);
 			Ui.WithWindow(delegate (Form1 pForm)
 			{
 				Ui.Acquire(pForm, "tsmiArmNormal");
@@ -144,7 +144,7 @@ namespace IntraOralUsb.Tests
 			for (int TTry = 0; TTry < 300 && TPdf == null; TTry++)
 			{
 				Thread.Sleep(100);
-				TPdf = Directory.GetFiles(TPdfFolder).Except(TBefore).FirstOrDefault(f => f.EndsWith(".pdf") && new FileInfo(f).Length > 0);
+				TPdf = Directory.GetFiles(TPdfFolder, "*.pdf").FirstOrDefault(f => File.GetLastWriteTime(f) > TStart && new FileInfo(f).Length > 0);
 			}
 			Assert.NotNull(TPdf);
 			Thread.Sleep(500);

@@ -205,7 +205,7 @@ namespace IO_XRayUSB_CSharp
         /// Receives device events such as EVENT_XRAY_DETECTED. unSize gives the number of
         /// meaningful bytes in pCallbackData.
         /// </summary>
-        public delegate void CallbackDeviceDelegate(int nEventId, byte[] pCallbackData, UInt32 unSize);
+        public delegate void CallbackDeviceDelegate(int nEventId, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 2)] byte[] pCallbackData, UInt32 unSize);
 
 
         #region Api DLL import
