@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -26,6 +27,12 @@ namespace IntraOralUsb.Tests
 				catch (Exception exception)
 				{
 					TError = exception;
+				}
+				// Windows left open on this thread would be closed by the next Application.Exit
+				// of another test, which waits for this thread's messages.
+				foreach (Form TForm in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired).ToList())
+				{
+					TForm.Dispose();
 				}
 			});
 			TThread.SetApartmentState(ApartmentState.STA);
@@ -112,7 +119,7 @@ namespace IntraOralUsb.Tests
 			{
 				foreach (Form TForm in Application.OpenForms)
 				{
-					if (TForm.GetType().Name == pTypeName && TForm.Visible && !TAnswer.Done)
+					if (TForm.GetType().Name == pTypeName && TForm.Visible && !TForm.InvokeRequired && !TAnswer.Done)
 					{
 						TTimer.Stop();
 						TAnswer.Done = true;

@@ -839,7 +839,11 @@ namespace IntraOralUsbDemo
 
 		private void tsmiPrintPreview_Click(object sender, EventArgs e)
 		{
+			// Mono's preview leaves its own controller on the document, which would keep Print
+			// from printing, so the document's controller is put back.
+			PrintController TPrintController = this.aPrintDocument.PrintController;
 			this.prntprvwdlgPrintPreviewDialog.ShowDialog(this);
+			this.aPrintDocument.PrintController = TPrintController;
 		}
 
 		private void tsmiPrintSetup_Click(object sender, EventArgs e)
