@@ -66,7 +66,25 @@ namespace IntraOralUsb.Tests
 						Ui.Click(TForm, "tsmiDisconnect");
 					}));
 				}
-				TForms[0].Invoke(new MethodInvoker(TForms[0].Close));
+				// Under Mono, the Application.Exit that closing a window runs may leave the other
+				// thread's window open: each window that is still open is closed on its thread.
+				foreach (Form1 TForm in TForms)
+				{
+					try
+					{
+						for (int TTry = 0; TTry < 10 && !TForm.IsDisposed; TTry++)
+						{
+							Thread.Sleep(100);
+						}
+						if (!TForm.IsDisposed)
+						{
+							TForm.Invoke(new MethodInvoker(TForm.Close));
+						}
+					}
+					catch (Exception)
+					{
+					}
+				}
 			});
 			TWatcher.Start();
 			Ui.Run(delegate ()

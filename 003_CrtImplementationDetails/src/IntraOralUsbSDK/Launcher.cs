@@ -64,6 +64,7 @@ namespace IntraOralUsbSDK
         {
             UiThreadLock.mEnter();
             Form1 form1 = new Form1(tThreadNb.Thread1);
+            form1.FormClosing += new FormClosingEventHandler(UiThreadLock.OnFormClosing);
             if (!form1.IsDisposed)
             {
                 form1.Text = "vellatix IntraOral USB Red Panda SDK Thread 1";
@@ -76,6 +77,7 @@ namespace IntraOralUsbSDK
         {
             UiThreadLock.mEnter();
             Form1 form1 = new Form1(tThreadNb.Thread2);
+            form1.FormClosing += new FormClosingEventHandler(UiThreadLock.OnFormClosing);
             if (!form1.IsDisposed)
             {
                 form1.Text = "vellatix IntraOral USB Red Panda SDK Thread 2";

@@ -9,7 +9,8 @@ namespace IntraOralUsbSDK
     /// Under Mono, libgdiplus draws text through pango, and file dialogs fill a shared table:
     /// two UI threads must not do either at once. Each window thread of the Multi Thread Test
     /// therefore works while holding one lock: it takes it to build its window and to dispatch a
-    /// message, and lets it go while its message queue is empty and when it ends.
+    /// message, and lets it go while its message queue is empty, when it closes a window and when
+    /// it ends.
     /// </summary>
     internal class UiThreadLock : IMessageFilter
     {
@@ -37,6 +38,15 @@ namespace IntraOralUsbSDK
         {
             UiThreadLock.m_bEnabled = false;
             UiThreadLock.OnIdle(null, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Closing a window runs Application.Exit, which closes and disposes the other thread's
+        /// window from this thread: the thread that closes lets the lock go for good first.
+        /// </summary>
+        internal static void OnFormClosing(object sender, FormClosingEventArgs e)
+        {
+            UiThreadLock.mLeave();
         }
 
         private static void mTake()
