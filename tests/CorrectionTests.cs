@@ -10,11 +10,6 @@ namespace IntraOralUsb.Tests
 {
 	public class CorrectionTests
 	{
-		private static string NewPath(string pExtension)
-		{
-			return Path.Combine(Path.GetTempPath(), "IntraOralUsb" + Guid.NewGuid().ToString("N") + pExtension);
-		}
-
 		/// <summary>
 		/// The spread of grey levels over the middle row of a picture.
 		/// </summary>
@@ -60,7 +55,7 @@ namespace IntraOralUsb.Tests
 		[Fact]
 		public void AFlatFieldFromALightImageFlattensTheNextImagesUntilDisabled()
 		{
-			string TFlatField = NewPath(".raw");
+			string TFlatField = Ui.NewPath(".raw");
 			Ui.WithWindow(delegate (Form1 pForm)
 			{
 				Image TUncorrected = Ui.Acquire(pForm, "tsmiArmLightImageOnly");
@@ -81,8 +76,8 @@ namespace IntraOralUsb.Tests
 		[Fact]
 		public void ARawFileSavedByTheProgramIsCorrectedInPlace()
 		{
-			string TFlatField = NewPath(".raw");
-			string TImage = NewPath(".raw");
+			string TFlatField = Ui.NewPath(".raw");
+			string TImage = Ui.NewPath(".raw");
 			Ui.WithWindow(delegate (Form1 pForm)
 			{
 				Ui.Acquire(pForm, "tsmiArmLightImageOnly");
@@ -105,7 +100,7 @@ namespace IntraOralUsb.Tests
 		[Fact]
 		public void AMissingOrWrongSizedCorrectionFileGivesTheDriversError()
 		{
-			string TWrongSize = NewPath(".raw");
+			string TWrongSize = Ui.NewPath(".raw");
 			File.WriteAllBytes(TWrongSize, new byte[1000]);
 			Ui.WithWindow(delegate (Form1 pForm)
 			{

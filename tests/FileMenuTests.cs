@@ -13,11 +13,6 @@ namespace IntraOralUsb.Tests
 {
 	public class FileMenuTests
 	{
-		private static string NewPath(string pExtension)
-		{
-			return Path.Combine(Path.GetTempPath(), "IntraOralUsb" + Guid.NewGuid().ToString("N") + pExtension);
-		}
-
 		private static Image Picture(Form1 pForm)
 		{
 			return Ui.Get<PictureBox>(pForm, "pctbxPicture").Image;
@@ -26,8 +21,8 @@ namespace IntraOralUsb.Tests
 		[Fact]
 		public void AnOpenedTiffImageIsShownAndFillsTheRawBuffer()
 		{
-			string TTiff = NewPath(".tif");
-			string TRaw = NewPath(".raw");
+			string TTiff = Ui.NewPath(".tif");
+			string TRaw = Ui.NewPath(".raw");
 			using (Bitmap TBitmap = new Bitmap(40, 30))
 			{
 				for (int TX = 0; TX < 40; TX++)
@@ -58,7 +53,7 @@ namespace IntraOralUsb.Tests
 		[Fact]
 		public void ARawFileOpensAtTheSensorsSizeOrHalvedWhenBinned()
 		{
-			string TRaw = NewPath(".raw");
+			string TRaw = Ui.NewPath(".raw");
 			Ui.WithWindow(delegate (Form1 pForm)
 			{
 				Bitmap TAcquired = Ui.Acquire(pForm, "tsmiArmTestImage");
@@ -85,8 +80,8 @@ namespace IntraOralUsb.Tests
 		[Fact]
 		public void SaveToTiffWritesTheFormatItsFilterNames()
 		{
-			string TTiff = NewPath(".tif");
-			string TBmp = NewPath(".bmp");
+			string TTiff = Ui.NewPath(".tif");
+			string TBmp = Ui.NewPath(".bmp");
 			Ui.WithWindow(delegate (Form1 pForm)
 			{
 				Ui.Acquire(pForm, "tsmiArmNormal");

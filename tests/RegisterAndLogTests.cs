@@ -93,8 +93,7 @@ namespace IntraOralUsb.Tests
 		[Fact]
 		public void LogIsCreatedDisabledEnabledAndClosedWithinItsSizeLimit()
 		{
-			string TFolder = Path.Combine(Path.GetTempPath(), "IntraOralUsbLog" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(TFolder);
+			string TFolder = Ui.NewFolder();
 			string TFile = Path.Combine(TFolder, "driver.log");
 			Ui.WithWindow(delegate (Form1 pForm)
 			{

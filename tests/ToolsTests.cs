@@ -10,13 +10,6 @@ namespace IntraOralUsb.Tests
 {
 	public class ToolsTests
 	{
-		private static string NewFolder()
-		{
-			string TFolder = Path.Combine(Path.GetTempPath(), "IntraOralUsb" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(TFolder);
-			return TFolder;
-		}
-
 		private static void ExternalViewer(Form1 pForm, string pPath, bool pAutoSend)
 		{
 			Ui.Expect("ExternalViewer", delegate (Form pDialog)
@@ -30,7 +23,7 @@ namespace IntraOralUsb.Tests
 		[Fact]
 		public void EachNewImageGoesToTheViewerNamedInTheSettings()
 		{
-			string TFolder = NewFolder();
+			string TFolder = Ui.NewFolder();
 			string[] TViewers = { Path.Combine(TFolder, "viewer1.sh"), Path.Combine(TFolder, "viewer2.sh") };
 			foreach (string TViewer in TViewers)
 			{
@@ -89,7 +82,7 @@ namespace IntraOralUsb.Tests
 		[Fact]
 		public void SensorConfigurationIsWrittenNowAndWhenTheSensorOpensAgain()
 		{
-			string TFolder = NewFolder();
+			string TFolder = Ui.NewFolder();
 			string TFile = Path.Combine(TFolder, "sensor.cfg");
 			File.WriteAllText(TFile, "40 5\n0x21 = 0x10\n");
 			Ui.WithWindow(delegate (Form1 pForm)
@@ -128,9 +121,9 @@ namespace IntraOralUsb.Tests
 		[Fact]
 		public void ImagesAcquisitionSavesEachImageUntilTheCountThenTheFfcIsComputed()
 		{
-			string TImages = NewFolder();
-			string TFfc = NewFolder();
-			string TFewImages = NewFolder();
+			string TImages = Ui.NewFolder();
+			string TFfc = Ui.NewFolder();
+			string TFewImages = Ui.NewFolder();
 			Ui.WithWindow(delegate (Form1 pForm)
 			{
 				ImagesAcquisition(pForm, 3, TImages, true, TFfc);

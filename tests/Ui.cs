@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -71,6 +72,16 @@ namespace IntraOralUsb.Tests
 					TForm.Dispose();
 				}
 			});
+		}
+
+		public static string NewPath(string pExtension)
+		{
+			return Path.Combine(Path.GetTempPath(), "IntraOralUsb" + Guid.NewGuid().ToString("N") + pExtension);
+		}
+
+		public static string NewFolder()
+		{
+			return Directory.CreateDirectory(NewPath(string.Empty)).FullName;
 		}
 
 		public static T Get<T>(object pObject, string pName)
