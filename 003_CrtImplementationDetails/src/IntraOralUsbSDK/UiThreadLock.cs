@@ -41,11 +41,18 @@ namespace IntraOralUsbSDK
         }
 
         /// <summary>
-        /// Closing a window runs Application.Exit, which closes and disposes the other thread's
-        /// window from this thread: the thread that closes lets the lock go for good first.
+        /// Closing a window runs Application.Exit, which Mono lets close and dispose the other
+        /// thread's window from this thread, leaving that thread's message loop running: the
+        /// closing thread lets the lock go for good, and asks the window's own thread to end its
+        /// loop.
         /// </summary>
         internal static void OnFormClosing(object sender, FormClosingEventArgs e)
         {
+            Form TForm = (Form)sender;
+            if (TForm.InvokeRequired)
+            {
+                TForm.BeginInvoke(new MethodInvoker(Application.ExitThread));
+            }
             UiThreadLock.mLeave();
         }
 
