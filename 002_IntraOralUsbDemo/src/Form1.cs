@@ -1839,7 +1839,11 @@ namespace IntraOralUsbDemo
 			this.aAquiringError = (TResult != 0);
 			int TWidth = this.m_bBinning ? TInfo.usWidth / 2 : TInfo.usWidth;
 			int THeight = this.m_bBinning ? TInfo.usHeight / 2 : TInfo.usHeight;
-			this.BeginInvoke(new MethodInvoker(delegate { this.mAquiringDone(TResult, TWidth, THeight); }));
+			// A window closed while armed has no one left to show the image.
+			if (this.IsHandleCreated && !this.IsDisposed)
+			{
+				this.BeginInvoke(new MethodInvoker(delegate { this.mAquiringDone(TResult, TWidth, THeight); }));
+			}
 		}
 
 		private unsafe void mAquiringDone(int pResult, int pWidth, int pHeight)
