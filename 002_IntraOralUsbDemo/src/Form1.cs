@@ -1609,7 +1609,12 @@ namespace IntraOralUsbDemo
 
 		private void mShowDriverError(string pAction, int pResult)
 		{
-			MessageBox.Show("\tError :\t" + pAction + " failed: " + Form1.mResultToString(pResult) + "\n", "Error...", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+			Form1.mShowError(pAction + " failed: " + Form1.mResultToString(pResult));
+		}
+
+		private static void mShowError(string pMessage)
+		{
+			MessageBox.Show("\tError :\t" + pMessage + "\n", "Error...", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 		}
 
 		private unsafe void tsmiReselect_Click(object sender, EventArgs e)
@@ -2069,7 +2074,7 @@ namespace IntraOralUsbDemo
 			IO_XRayUSB.XRay_SENSOR_INFO TInfo = new IO_XRayUSB.XRay_SENSOR_INFO();
 			if (!this.aDeviceOpened || IO_XRayUSB.XRay_GetSensorInfoApi(this.mDeviceHandle(), out TInfo) != 0)
 			{
-				MessageBox.Show("\tError :\tA sensor must be open to know the raw image size\n", "Error...", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				Form1.mShowError("A sensor must be open to know the raw image size");
 				return;
 			}
 			OpenFileDialog TOpenDlg = new OpenFileDialog();
@@ -2086,7 +2091,7 @@ namespace IntraOralUsbDemo
 				}
 				else if (TBytes.Length != TWidth * THeight * 2)
 				{
-					MessageBox.Show("\tError :\tThe file size does not match the sensor image size\n", "Error...", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					Form1.mShowError("The file size does not match the sensor image size");
 					return;
 				}
 				this.mSetImageBuffer(TBytes.Length, TWidth, THeight, 12);
@@ -2215,7 +2220,7 @@ namespace IntraOralUsbDemo
 			}
 			catch (Exception exception)
 			{
-				MessageBox.Show("\tError :\tExternal viewer \"" + this.m_strExternalViewerPath + "\": " + exception.Message + "\n", "Error...", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				Form1.mShowError("External viewer \"" + this.m_strExternalViewerPath + "\": " + exception.Message);
 			}
 		}
 
@@ -2253,7 +2258,7 @@ namespace IntraOralUsbDemo
 				this.m_ArrayStrSensorConfig = File.Exists(this.m_strSensorConfigFilePath) ? File.ReadAllLines(this.m_strSensorConfigFilePath) : new string[0];
 				if (this.m_bEnableSensorConfig && this.m_ArrayStrSensorConfig.Length == 0)
 				{
-					MessageBox.Show("\tError :\tThe sensor configuration file \"" + this.m_strSensorConfigFilePath + "\" is empty or missing\n", "Error...", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					Form1.mShowError("The sensor configuration file \"" + this.m_strSensorConfigFilePath + "\" is empty or missing");
 					this.m_bEnableSensorConfig = false;
 				}
 				else if (this.m_bEnableSensorConfig && this.aDeviceOpened)
@@ -2326,7 +2331,7 @@ namespace IntraOralUsbDemo
 				}
 				catch (Exception exception)
 				{
-					MessageBox.Show("\tError :\tFFC calculator \"" + this.m_strFfcCalulatorPath + "\": " + exception.Message + "\n", "Error...", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					Form1.mShowError("FFC calculator \"" + this.m_strFfcCalulatorPath + "\": " + exception.Message);
 				}
 			}
 		}
