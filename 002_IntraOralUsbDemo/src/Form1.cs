@@ -1729,8 +1729,9 @@ namespace IntraOralUsbDemo
 			if (DialogResult.OK == TEepromDlg.ShowDialog(this))
 			{
 				IO_XRayUSB.XRay_EEPROM_INFO TEeprom = new IO_XRayUSB.XRay_EEPROM_INFO();
+				string TUserName = TEepromDlg.mGetUserName();
 				TEeprom.pcUserName = new char[16];
-				TEepromDlg.mGetUserName().CopyTo(0, TEeprom.pcUserName, 0, Math.Min(15, TEepromDlg.mGetUserName().Length));
+				TUserName.CopyTo(0, TEeprom.pcUserName, 0, Math.Min(15, TUserName.Length));
 				TEeprom.pcSpare1 = TEepromDlg.mGetHexBytes(TEepromDlg.mGetSpare1(), 16);
 				TEeprom.pcSpare2 = TEepromDlg.mGetHexBytes(TEepromDlg.mGetSpare2(), 32);
 				int TResult = IO_XRayUSB.XRay_SetSensorInfoApi(this.mDeviceHandle(), TEeprom);
