@@ -1855,7 +1855,7 @@ namespace IntraOralUsbDemo
 		private unsafe void mAquiringDone(int pResult, int pWidth, int pHeight)
 		{
 			this.aDeviceArmed = false;
-			this.aAquiringStatusWindow.Close();
+			this.aAquiringStatusWindow.Dispose();
 			this.aAquiringStatusWindow = null;
 			this.mEnableDeviceRelatedMenuItem();
 			if (this.aAquiringCancelled)
