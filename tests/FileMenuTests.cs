@@ -117,33 +117,47 @@ namespace IntraOralUsb.Tests
 		}
 
 		[Fact]
-		public void PrintLandsAsAPdfAndPreviewAndSetupShowTheDocument()
+		public void PrintLandsAsAPdfAndPreviewAfterItShowsThePageWithoutPrinting()
 		{
 			string TPdfFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "PDF");
 			Directory.CreateDirectory(TPdfFolder);
 			DateTime TStart = DateTime.Now.AddSeconds(-1);
+			Func<string[]> TPdfs = () => Directory.GetFiles(TPdfFolder, "*.pdf").Where(f => File.GetLastWriteTime(f) > TStart && new FileInfo(f).Length > 0).ToArray();
+			int TPreviewPages = 0;
+			// Print is answered with its OK button, which gives the document Mono's status-dialog
+			// print controller.
+			Action TPrintOk = () => Ui.Expect("DialogForm", (Form pDialog) => Ui.Get<Button>(Ui.Get<CommonDialog>(pDialog, "owner"), "accept_button").PerformClick());
 			Ui.WithWindow(delegate (Form1 pForm)
 			{
 				Ui.Acquire(pForm, "tsmiArmNormal");
+				TPrintOk();
+				Ui.Click(pForm, "tsmiPrint");
+				Assert.True(Ui.WaitFor(() => TPdfs().Length == 1, 30000));
 				PrintPreviewControl TPreview = null;
-				Ui.Expect("PrintPreviewDialog", (Form pDialog) => TPreview = pDialog.Controls.OfType<PrintPreviewControl>().First());
+				Ui.Expect("PrintPreviewDialog", delegate (Form pDialog)
+				{
+					TPreview = pDialog.Controls.OfType<PrintPreviewControl>().First();
+					Ui.WaitFor(() => Ui.Get<Array>(TPreview, "page_infos") != null, 3000);
+					TPreviewPages = Ui.Get<Array>(TPreview, "page_infos")?.Length ?? 0;
+				});
 				Ui.Click(pForm, "tsmiPrintPreview");
 				Assert.Same(Ui.Get<object>(pForm, "aPrintDocument"), TPreview.Document);
+				Assert.Equal(1, TPreviewPages);
 				Ui.Answer TSetup = Ui.Expect("DialogForm");
 				Ui.Click(pForm, "tsmiPrintSetup");
 				Assert.True(TSetup.Done);
-				Ui.Expect("DialogForm");
+				TPrintOk();
 				Ui.Click(pForm, "tsmiPrint");
 			});
-			string TPdf = null;
-			for (int TTry = 0; TTry < 300 && TPdf == null; TTry++)
+			// The second PDF is the Print after the preview; a page printed by the preview would
+			// land as a third.
+			for (int TTry = 0; TTry < 300 && TPdfs().Length < 2; TTry++)
 			{
 				Thread.Sleep(100);
-				TPdf = Directory.GetFiles(TPdfFolder, "*.pdf").FirstOrDefault(f => File.GetLastWriteTime(f) > TStart && new FileInfo(f).Length > 0);
 			}
-			Assert.NotNull(TPdf);
-			Thread.Sleep(500);
-			Assert.InRange(new FileInfo(TPdf).Length, 10000, long.MaxValue);
+			Thread.Sleep(3000);
+			Assert.Equal(2, TPdfs().Length);
+			Assert.All(TPdfs(), f => Assert.InRange(new FileInfo(f).Length, 10000, long.MaxValue));
 		}
 
 		[Fact]

@@ -839,9 +839,11 @@ namespace IntraOralUsbDemo
 
 		private void tsmiPrintPreview_Click(object sender, EventArgs e)
 		{
-			// Mono's preview leaves its own controller on the document, which would keep Print
-			// from printing, so the document's controller is put back.
+			// Mono's preview sends its pages to the printer through the status-dialog controller that
+			// Print leaves on the document, and leaves its own controller there after: the preview
+			// starts from a plain controller, and the document's controller is put back.
 			PrintController TPrintController = this.aPrintDocument.PrintController;
+			this.aPrintDocument.PrintController = new StandardPrintController();
 			this.prntprvwdlgPrintPreviewDialog.ShowDialog(this);
 			this.aPrintDocument.PrintController = TPrintController;
 		}
