@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -188,25 +189,29 @@ namespace IntraOralUsb.Tests
 			});
 		}
 
-		[Fact]
-		public void ExitEndsTheProgram()
+		[Theory]
+		[InlineData("button1")]
+		[InlineData("button2")]
+		public void ExitEndsTheLaunchersMessageLoop(string pTestButton)
 		{
-			bool TLauncherOpen = true;
-			Ui.Run(delegate ()
+			// The launcher runs as Program.Main runs it, on a thread that a loop left running by
+			// Exit keeps alive.
+			Thread TMain = new Thread(delegate ()
 			{
 				Launcher TLauncher = new Launcher();
-				TLauncher.Show();
-				Ui.Expect("Form1", delegate (Form pForm)
-				{
-					Ui.Click(pForm, "tsmiDisconnect");
-					Ui.Click(pForm, "tsmiExit");
-				});
-				Ui.Get<Button>(TLauncher, "button1").PerformClick();
-				Ui.WaitFor(() => !TLauncher.Visible, 3000);
-				TLauncherOpen = TLauncher.Visible;
-				TLauncher.Dispose();
+				TLauncher.Shown += (pSender, pArgs) => Ui.Get<Button>(TLauncher, pTestButton).PerformClick();
+				Application.Run(TLauncher);
 			});
-			Assert.False(TLauncherOpen);
+			TMain.IsBackground = true;
+			TMain.SetApartmentState(ApartmentState.STA);
+			TMain.Start();
+			List<Form1> TForms = Ui.OpenedWindows(pTestButton == "button1" ? 1 : 2);
+			foreach (Form1 TForm in TForms)
+			{
+				TForm.Invoke(new MethodInvoker(() => Ui.Click(TForm, "tsmiDisconnect")));
+			}
+			Ui.ClickFromLoop(TForms[TForms.Count - 1], "tsmiExit");
+			Assert.True(TMain.Join(30000), "The launcher's message loop still runs after Exit");
 		}
 	}
 }

@@ -43,18 +43,7 @@ namespace IntraOralUsb.Tests
 			List<string> TStatuses = new List<string>();
 			Thread TWatcher = new Thread(delegate ()
 			{
-				List<Form1> TForms = new List<Form1>();
-				for (int TTry = 0; TTry < 300 && TForms.Count < 2; TTry++)
-				{
-					Thread.Sleep(100);
-					try
-					{
-						TForms = Application.OpenForms.OfType<Form1>().Where(f => f.IsHandleCreated && f.Visible && Ui.Status(f).EndsWith("\"Opened\"")).ToList();
-					}
-					catch (InvalidOperationException)
-					{
-					}
-				}
+				List<Form1> TForms = Ui.OpenedWindows(2);
 				foreach (Form1 TForm in TForms)
 				{
 					TForm.Invoke(new MethodInvoker(delegate

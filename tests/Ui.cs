@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -74,6 +75,26 @@ namespace IntraOralUsb.Tests
 			});
 		}
 
+		/// <summary>
+		/// Waits, from a thread of its own, until pCount device windows show an opened sensor.
+		/// </summary>
+		public static List<Form1> OpenedWindows(int pCount)
+		{
+			List<Form1> TForms = new List<Form1>();
+			for (int TTry = 0; TTry < 300 && TForms.Count < pCount; TTry++)
+			{
+				Thread.Sleep(100);
+				try
+				{
+					TForms = Application.OpenForms.OfType<Form1>().Where(f => f.IsHandleCreated && f.Visible && Status(f).EndsWith("\"Opened\"")).ToList();
+				}
+				catch (InvalidOperationException)
+				{
+				}
+			}
+			return TForms;
+		}
+
 		public static string NewPath(string pExtension)
 		{
 			return Path.Combine(Path.GetTempPath(), "IntraOralUsb" + Guid.NewGuid().ToString("N") + pExtension);
@@ -110,6 +131,23 @@ namespace IntraOralUsb.Tests
 		public static void Click(Form pForm, string pItemName)
 		{
 			Get<ToolStripMenuItem>(pForm, pItemName).PerformClick();
+		}
+
+		/// <summary>
+		/// Clicks a window's menu item from another thread, in the window's message loop as a
+		/// user's click comes: under Mono, what Invoke or a timer runs runs inside GetMessage, where
+		/// a modal loop takes for itself the quit that Application.Exit posts.
+		/// </summary>
+		public static void ClickFromLoop(Form pForm, string pItemName)
+		{
+			LoopClick TClick = new LoopClick();
+			TClick.Form = pForm;
+			Application.AddMessageFilter(TClick);
+			pForm.Invoke(new MethodInvoker(delegate
+			{
+				TClick.Item = Get<ToolStripMenuItem>(pForm, pItemName);
+				pForm.Invalidate();
+			}));
 		}
 
 		public static string Status(Form1 pForm)
@@ -204,6 +242,27 @@ namespace IntraOralUsb.Tests
 				TCount++;
 			}
 			return TSum / TCount;
+		}
+
+		/// <summary>
+		/// Clicks its item at the next message that the form's thread dispatches, then does nothing.
+		/// </summary>
+		private class LoopClick : IMessageFilter
+		{
+			public Form Form;
+
+			public ToolStripMenuItem Item;
+
+			public bool PreFilterMessage(ref Message m)
+			{
+				if (this.Item != null && !this.Form.InvokeRequired)
+				{
+					ToolStripMenuItem TItem = this.Item;
+					this.Item = null;
+					TItem.PerformClick();
+				}
+				return false;
+			}
 		}
 
 		internal class Answer

@@ -761,6 +761,14 @@ namespace IntraOralUsbDemo
 
 		private void tsmiExit_Click(object sender, EventArgs e)
 		{
+			// Under Mono, Application.Exit run straight from the menu of the modal window leaves
+			// its quit to the window's own loop, and the launcher's loop runs on: the menu item
+			// closes the window, as its close button does, and the closing exits the application.
+			if (sender == this.tsmiExit)
+			{
+				this.Close();
+				return;
+			}
 			// The processing dialog is modeless, so it is closed and disposed before the
 			// application exits.
 			if (this.m_pDlgProcessing != null)

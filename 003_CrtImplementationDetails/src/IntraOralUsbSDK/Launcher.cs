@@ -53,6 +53,10 @@ namespace IntraOralUsbSDK
                 if (this.m_Thread2.IsAlive)
                     this.m_Thread2.Join();
                 this.FreeLibrary();
+                // Under Mono, Application.Exit run from a window thread closes the launcher but
+                // quits only that thread's loop: the launcher's own loop is ended here.
+                if (this.IsDisposed)
+                    Application.ExitThread();
             }
             else
                 this.Close();
