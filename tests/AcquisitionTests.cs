@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using IntraOralUsbDemo;
+using IO_XRayUSB_CSharp;
 using Xunit;
 
 namespace IntraOralUsb.Tests
@@ -67,6 +69,11 @@ namespace IntraOralUsb.Tests
 				});
 				Ui.Click(pForm, "tsmiConfigure");
 				Assert.Equal("IO_XRayUSB_0001 : \"Configured\"", Ui.Status(pForm));
+				// No chain offset picked: the offset stays the one computed by COC.
+				IO_XRayUSB.XRay_PARAM_DEMONIAC TParam;
+				IntPtr THandle = (IntPtr)typeof(Form1).GetMethod("mDeviceHandle", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pForm, null);
+				Assert.Equal(0, IO_XRayUSB.XRay_GetParameters(THandle, out TParam, Ui.Get<IO_XRayUSB.tSensorType>(pForm, "aSensorType")));
+				Assert.Equal(0, TParam.nChainOffsetSelection);
 				PictureBox TPicture = Ui.Get<PictureBox>(pForm, "pctbxPicture");
 				Ui.Click(pForm, "tsmiArmLightImageOnly");
 				Assert.True(Ui.WaitFor(() => TPicture.Image.Size == new Size(300, 450)));

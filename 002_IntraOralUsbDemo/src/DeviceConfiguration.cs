@@ -544,9 +544,8 @@ namespace IntraOralUsbDemo
 
         public bool mGetChainOffsetSelection()
         {
-            // Convert.ToBoolean is true for any non-zero index, so "Manual" (1) gives true and
-            // "Computed by COC" (0) gives false. No selection (-1) also gives true.
-            return Convert.ToBoolean(this.comboBoxChainOffsetSelection.SelectedIndex);
+            // "Manual" (1) gives true; "Computed by COC" (0) and no selection (-1) give false.
+            return (this.comboBoxChainOffsetSelection.SelectedIndex > 0);
         }
 
         /// <summary>
