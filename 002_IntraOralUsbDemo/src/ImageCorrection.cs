@@ -368,8 +368,8 @@ namespace IntraOralUsbDemo
       }
       else
       {
-        // Cancelling disables Apply even if the path already shown is still valid.
-        btnApplyImageCorrectionEnabling.Enabled = false;
+        // Cancelling keeps Apply for the path already shown while that file exists.
+        btnApplyImageCorrectionEnabling.Enabled = (File.Exists(txtbxCorrectionImageFile.Text) == true);
       }
     }
 
