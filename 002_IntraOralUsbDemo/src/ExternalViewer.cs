@@ -115,6 +115,7 @@ namespace IntraOralUsbDemo
 			{
 				((Control)this.textBoxExternalViewer).Text = ((FileDialog)openFileDialog).FileName;
 			}
+			((Component)openFileDialog).Dispose();
 		}
 
 		/// <summary>

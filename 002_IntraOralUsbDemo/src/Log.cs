@@ -324,6 +324,7 @@ namespace IntraOralUsbDemo
                 LogFolder.Text = ObjectBrowser.SelectedPath;
 
             }
+            ObjectBrowser.Dispose();
         }
         /// <summary>
         /// The Create, Enable/Disable and Close buttons have DialogResult OK, so each closes the
