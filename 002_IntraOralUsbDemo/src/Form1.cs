@@ -914,6 +914,7 @@ namespace IntraOralUsbDemo
 					TFileStream.Close();
 					TFileStream.Dispose();
 				}
+				TSaveDlg.Dispose();
 				return;
 			}
 			MessageBox.Show("\tError :\tThere is no acquired image to save\n", "Error...", MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -1190,8 +1191,10 @@ namespace IntraOralUsbDemo
 						RegValue = "0";
 					}
 					registrySubKey.SetValue("AutoSendToExternalViewer", RegValue);
+					registrySubKey.Close();
 				}
 			}
+			mExternalViewerDlg.Dispose();
 		}
 
 		private void InitRegistryBase()
@@ -1505,6 +1508,7 @@ namespace IntraOralUsbDemo
 			{
 				MessageBox.Show("Error InitRegistryBase:\t\"" + exception.Message + "\"\n", "Error...", MessageBoxButtons.OK);
 			}
+			registrySubKey.Close();
 		}
 
 		private string GetVersion()
@@ -1531,6 +1535,7 @@ namespace IntraOralUsbDemo
 			{
 				RegisterDlg.ShowDialog(this);
 			}
+			RegisterDlg.Dispose();
 		}
 
 		/// <summary>
@@ -1960,6 +1965,7 @@ namespace IntraOralUsbDemo
 				registrySubKey.SetValue("MinExposureLsb", this.m_nMinExposureLsb.ToString());
 				registrySubKey.SetValue("MaxExposureLsb", this.m_nMaxExposureLsb.ToString());
 				registrySubKey.SetValue("ExcludeCutCorners", this.m_bExcludeCutCorners ? "1" : "0");
+				registrySubKey.Close();
 				this.mSendStatisticsParameters();
 				if (!this.m_bEnableStatistics)
 				{
@@ -2022,6 +2028,7 @@ namespace IntraOralUsbDemo
 					registrySubKey.SetValue("LogTrunc", this.m_bLogTrunc ? "1" : "0");
 					registrySubKey.SetValue("LogLimitMaxFileSize", this.m_bLogLimitMaxFileSize ? "1" : "0");
 					registrySubKey.SetValue("LogMaxFileSize", this.m_nLogMaxFileSize.ToString());
+					registrySubKey.Close();
 					break;
 				case tLogAction.ACTION_ENABLE_DISABLE:
 					TResult = IO_XRayUSB.XRay_ActivateLogApi(TLogEnable ? 1 : 0);
@@ -2312,6 +2319,7 @@ namespace IntraOralUsbDemo
 				registrySubKey.SetValue("FfcFileName", this.m_strFfcFileName);
 				registrySubKey.SetValue("FfcOutputFolder", this.m_strFfcOutputFolder);
 				registrySubKey.SetValue("StripeHpFilter", this.m_bStripeHpFilter ? "1" : "0");
+				registrySubKey.Close();
 			}
 			TAcquisitionDlg.Dispose();
 		}
