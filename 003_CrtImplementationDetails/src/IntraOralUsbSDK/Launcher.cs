@@ -27,6 +27,7 @@ namespace IntraOralUsbSDK
                 // returns.
                 if (!form1.IsDisposed)
                     form1.ShowDialog();
+                form1.Dispose();
                 this.FreeLibrary();
             }
             else
@@ -85,10 +86,13 @@ namespace IntraOralUsbSDK
             if (!form1.IsDisposed)
             {
                 form1.Text = "vellatix IntraOral USB Red Panda SDK Thread 2";
+                form1.StartPosition = FormStartPosition.Manual;
                 Point point = form1.Location;
                 point.X = point.X + 200;
+                form1.Location = point;
                 point = form1.Location;
                 point.Y = point.Y + 200;
+                form1.Location = point;
                 Application.Run(form1);
             }
             UiThreadLock.mLeave();
