@@ -336,10 +336,10 @@ namespace IO_XRayUSB_CSharp
             }
             else
             {
+                IntPtr ptr = IntPtr.Zero;
+
                 try
                 {
-                    IntPtr ptr;
-
                     // The buffer holds nDeviceCount fixed slots of 260 bytes, one ANSI name per
                     // slot. nDeviceCount goes in as the capacity and comes back as the number of
                     // names the driver wrote. DeviceList must therefore have at least that many
@@ -358,12 +358,14 @@ namespace IO_XRayUSB_CSharp
                         // within its 260 bytes.
                         DeviceList[i] = Marshal.PtrToStringAnsi(iptr);
                     }
-
-                    Marshal.FreeHGlobal(ptr);
                 }
                 catch (Exception)
                 {
                     rcode = (int)0;
+                }
+                finally
+                {
+                    Marshal.FreeHGlobal(ptr);
                 }
             }
 
@@ -627,22 +629,24 @@ namespace IO_XRayUSB_CSharp
 
             int rcode;
 
+            IntPtr ptr = IntPtr.Zero;
+
             try
             {
-                IntPtr ptr;
-
                 ptr = Marshal.AllocHGlobal(512);
 
                 rcode = XRay_GetLastErrorTextApi(ptr, 512);
 
                 // copy native memory to managed
                 strError = Marshal.PtrToStringAnsi(ptr);
-
-                Marshal.FreeHGlobal(ptr);
             }
             catch (Exception)
             {
                 rcode = 0;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(ptr);
             }
 
             return rcode;
