@@ -3,8 +3,6 @@ namespace IntraOralUsbSDK
     using System;
     using System.Windows.Forms;
     using System.Drawing;
-    using System.Runtime.CompilerServices;
-    using Microsoft.VisualC;
 
     public partial class Launcher : Form
     {
@@ -28,9 +26,8 @@ namespace IntraOralUsbSDK
         
         private void DisposeComponents()
         {
-            System.ComponentModel.Container container = this.components;
-            if (container != null)
-                ((IDisposable)container).Dispose();
+            if (this.components != null)
+                this.components.Dispose();
         }
         
         private void InitializeComponent()
@@ -53,10 +50,10 @@ namespace IntraOralUsbSDK
             // button2
             // 
             this.button2.Location = new Point(30, 54);
-            this.button2.MaximumSize = new Size(0x75, 0x17);
-            this.button2.MinimumSize = new Size(0x75, 0x17);
+            this.button2.MaximumSize = new Size(117, 23);
+            this.button2.MinimumSize = new Size(117, 23);
             this.button2.Name = "button2";
-            this.button2.Size = new Size(0x75, 0x17);
+            this.button2.Size = new Size(117, 23);
             this.button2.TabIndex = 1;
             this.button2.Text = "Multi Thread Test";
             this.button2.UseVisualStyleBackColor = true;
@@ -66,14 +63,14 @@ namespace IntraOralUsbSDK
             // 
             this.AutoScaleDimensions = new SizeF(6f, 13f);
             this.AutoScaleMode = AutoScaleMode.Font;
-            this.ClientSize = new Size(0xba, 0x67);
+            this.ClientSize = new Size(186, 103);
             this.Controls.Add(this.button2);
             this.Controls.Add(this.button1);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
-            this.MaximumSize = new Size(0xc0, 0x80);
+            this.MaximumSize = new Size(192, 128);
             this.MinimizeBox = false;
-            this.MinimumSize = new Size(0xc0, 0x80);
+            this.MinimumSize = new Size(192, 128);
             this.Name = "Launcher";
             this.SizeGripStyle = SizeGripStyle.Hide;
             this.StartPosition = FormStartPosition.CenterScreen;
