@@ -20,7 +20,7 @@ namespace IntraOralUsbSDK
         /// </summary>
         private void OnMonoThread(object sender, EventArgs e)
         {
-            if (this.LoadLibraryW())
+            if (this.mLoadDriver())
             {
                 Form1 form1 = new Form1(tThreadNb.Thread1);
                 // The window is shown only if it is not already disposed when its constructor
@@ -28,7 +28,7 @@ namespace IntraOralUsbSDK
                 if (!form1.IsDisposed)
                     form1.ShowDialog();
                 form1.Dispose();
-                this.FreeLibrary();
+                this.mFreeDriver();
             }
             else
                 this.Close();
@@ -36,7 +36,7 @@ namespace IntraOralUsbSDK
         
         private void OnMultiThread(object sender, EventArgs e)
         {
-            if (this.LoadLibraryW())
+            if (this.mLoadDriver())
             {
                 // SetApartmentState must be called before Start, which is why it comes first. Each
                 // thread then runs its own message loop with Application.Run.
@@ -53,7 +53,7 @@ namespace IntraOralUsbSDK
                     this.m_Thread1.Join();
                 if (this.m_Thread2.IsAlive)
                     this.m_Thread2.Join();
-                this.FreeLibrary();
+                this.mFreeDriver();
                 // Under Mono, Application.Exit run from a window thread closes the launcher but
                 // quits only that thread's loop: the launcher's own loop is ended here.
                 if (this.IsDisposed)
@@ -87,33 +87,27 @@ namespace IntraOralUsbSDK
             {
                 form1.Text = "vellatix IntraOral USB Red Panda SDK Thread 2";
                 form1.StartPosition = FormStartPosition.Manual;
-                Point point = form1.Location;
-                point.X = point.X + 200;
-                form1.Location = point;
-                point = form1.Location;
-                point.Y = point.Y + 200;
-                form1.Location = point;
+                form1.Location = new Point(form1.Location.X + 200, form1.Location.Y + 200);
                 Application.Run(form1);
             }
             UiThreadLock.mLeave();
         }
         
-        [return: MarshalAs(UnmanagedType.U1)]
-        private bool LoadLibraryW()
+        private bool mLoadDriver()
         {
-            bool flag = Module1.hd();
-            if (!flag)
+            bool loaded = Module1.mLoadDriver();
+            if (!loaded)
             {
                 MessageBox.Show(string.Format("Unable to load {0}\nThe application must close.", "IO_XRayUSB_RP_MD_VC80.dll"), "Library error:", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                // Even on failure, hc is called before false is returned.
-                Module1.hc();
+                // Even on failure, mFreeDriver is called before false is returned.
+                Module1.mFreeDriver();
             }
-            return flag;
+            return loaded;
         }
         
-        private void FreeLibrary()
+        private void mFreeDriver()
         {
-            Module1.hc();
+            Module1.mFreeDriver();
         }
         
         [HandleProcessCorruptedStateExceptions]

@@ -1,24 +1,22 @@
 namespace IntraOralUsbSDK
 {
     using System;
-    using System.Runtime.InteropServices;
     using IntraOralUsbDemo;
 
     /// <summary>
-    /// Loads (hd) and frees (hc) the driver library named in the launcher's message.
+    /// Loads and frees the driver library named in the launcher's message.
     /// </summary>
     internal static unsafe class Module1
     {
         private static void* m_hDriver;
 
-        [return: MarshalAs(UnmanagedType.U1)]
-        internal static bool hd()
+        internal static bool mLoadDriver()
         {
             Module1.m_hDriver = NativeGlobals.LoadLibraryW("IO_XRayUSB_RP_MD_VC80.dll");
             return Module1.m_hDriver != null;
         }
 
-        internal static void hc()
+        internal static void mFreeDriver()
         {
             NativeGlobals.FreeLibrary(Module1.m_hDriver);
             Module1.m_hDriver = null;
