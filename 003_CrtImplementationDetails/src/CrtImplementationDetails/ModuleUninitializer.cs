@@ -30,8 +30,8 @@ namespace CrtImplementationDetails
                 Monitor.Enter(ModuleUninitializer.@lock, ref lockTaken);
                 // The handler is prepared ahead of time so it can run in a constrained region at
                 // shutdown.
-                RuntimeHelpers.PrepareDelegate((Delegate)handler);
-                this.Push((object)handler);
+                RuntimeHelpers.PrepareDelegate(handler);
+                this.Push(handler);
             }
             finally
             {
@@ -58,7 +58,6 @@ namespace CrtImplementationDetails
         }
         
         [SecurityCritical]
-
         [PrePrepareMethod]
         private void SingletonDomainUnload(object source, EventArgs arguments)
         {
