@@ -53,8 +53,7 @@ namespace IO_XRayUSB_CSharp
         public const int XRAY_USB_TEST_IMAGE = 3;
 
         /// <summary>
-        /// Must match the SizeConst of pcDeviceName. Search slots and device-name fields are the
-        /// same width.
+        /// The SizeConst of pcDeviceName. Search slots and device-name fields are the same width.
         /// </summary>
         private const int gDeviceNameLength = 260;
 
@@ -73,7 +72,7 @@ namespace IO_XRayUSB_CSharp
             /// 260 bytes. 260 is a multiple of 4, so nState follows with no padding and the struct
             /// is 264 bytes.
             /// </summary>
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 260)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = gDeviceNameLength)]
             public char[] pcDeviceName;
             public int nState;
         }
@@ -85,7 +84,7 @@ namespace IO_XRayUSB_CSharp
             /// Field order and sizes must match the native struct. 260 + 32 + 1 + 1 bytes reach
             /// offset 294, the enum is aligned to 296, and the total is 300 bytes.
             /// </summary>
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 260)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = gDeviceNameLength)]
             public char[] pcDeviceName;
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 32)]
             public char[] pcModelName;
@@ -332,7 +331,7 @@ namespace IO_XRayUSB_CSharp
             // the caller's array and count stay as they were.
             if ((DeviceList == null) || (nDeviceCount <= 0))
             {
-                rcode = (int)0;
+                rcode = 0;
             }
             else
             {
@@ -361,7 +360,7 @@ namespace IO_XRayUSB_CSharp
                 }
                 catch (Exception)
                 {
-                    rcode = (int)0;
+                    rcode = 0;
                 }
                 finally
                 {
