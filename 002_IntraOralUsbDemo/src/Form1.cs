@@ -24,7 +24,6 @@ namespace IntraOralUsbDemo
 			m_pDlgProcessing = null;
 			m_bImagesAcquisition = false;
 			m_nNbImagesToAquire = 1;
-			m_pDlgProcessing = null;
 			aAppDir = Application.StartupPath;
 			aDeviceListCount = 0;
 			aDeviceSelected = false;
@@ -606,20 +605,17 @@ namespace IntraOralUsbDemo
 
 		private void DisposeComponents()
 		{
-			Container container = this.components;
-			if (container != null)
+			if (this.components != null)
 			{
-				((IDisposable)container).Dispose();
+				this.components.Dispose();
 			}
 		}
 
 		public void mPrintWork(object sender, PrintPageEventArgs e)
 		{
-			Rectangle TLocalMarginBounds = e.MarginBounds;
-			Point TLocalLocation = e.MarginBounds.Location;
 			// Stretches the image to the full margin rectangle, so the printed aspect ratio
 			// follows the page margins, not the image.
-			e.Graphics.DrawImage(this.pctbxPicture.Image, new Rectangle(TLocalMarginBounds.X, TLocalLocation.Y, e.MarginBounds.Width, TLocalMarginBounds.Height));
+			e.Graphics.DrawImage(this.pctbxPicture.Image, e.MarginBounds);
 		}
 
 		private ushort mGrayScaleToGrayColor(ushort p16BitGrayScale)
@@ -629,11 +625,11 @@ namespace IntraOralUsbDemo
 			return (ushort)(p16BitGrayScale / 257);
 		}
 
-		private ushort mGrayColorToGrayScale(ushort p32BitGrayColor)
+		private ushort mGrayColorToGrayScale(ushort p8BitGrayColor)
 		{
 			// Inverse of mGrayScaleToGrayColor. 255 * 257 = 65535, so an 8-bit value returns to
 			// the same 16-bit level it came from.
-			return (ushort)(p32BitGrayColor * 257);
+			return (ushort)(p8BitGrayColor * 257);
 		}
 
 		/// <summary>
@@ -645,8 +641,7 @@ namespace IntraOralUsbDemo
 		{
 			string strError = string.Empty;
 			strError = strError + "\"";
-			int num = pFunctionResult;
-			switch (num)
+			switch (pFunctionResult)
 			{
 			case -14:
 				strError += "Invalid Mode";
@@ -694,7 +689,7 @@ namespace IntraOralUsbDemo
 				strError += "Success";
 				break;
 			default:
-				strError += Convert.ToString(Convert.ToInt32(pFunctionResult));
+				strError += Convert.ToString(pFunctionResult);
 				break;
 			}
 			return strError + "\"";
@@ -712,12 +707,11 @@ namespace IntraOralUsbDemo
 
 		private void mEnableDeviceRelatedMenuItem()
 		{
-			bool TBMemoryDeviceHandle = true;
 			// Device commands are enabled only when a device is both selected and opened. Arm
 			// stays disabled while the device is armed so it cannot be armed twice.
-			if (TBMemoryDeviceHandle == this.aDeviceSelected && TBMemoryDeviceHandle == this.aDeviceOpened)
+			if (this.aDeviceSelected && this.aDeviceOpened)
 			{
-				if (TBMemoryDeviceHandle == this.aDeviceArmed)
+				if (this.aDeviceArmed)
 				{
 					this.tsmiArm.Enabled = false;
 				}
@@ -776,7 +770,7 @@ namespace IntraOralUsbDemo
 				this.m_pDlgProcessing.Close();
 				if (this.m_pDlgProcessing != null)
 				{
-					((IDisposable)this.m_pDlgProcessing).Dispose();
+					this.m_pDlgProcessing.Dispose();
 				}
 				this.m_pDlgProcessing = null;
 			}
@@ -785,8 +779,7 @@ namespace IntraOralUsbDemo
 
 		private void tsmiFitInWindow_Click(object sender, EventArgs e)
 		{
-			bool TBMemoryFitInWindow = true;
-			if (TBMemoryFitInWindow == this.tsmiFitInWindow.Checked)
+			if (this.tsmiFitInWindow.Checked)
 			{
 				// Fill with StretchImage scales the picture to the window and may distort it.
 				// Unchecking restores AutoSize, so the scrollable area shows the image at full
@@ -946,16 +939,16 @@ namespace IntraOralUsbDemo
 							while (*TLocalTempCallBackInfo != 0);
 						}
 						int nLength = (int)(TLocalTempCallBackInfo - (sbyte*)TPointer);
-						TTempNotification = TTempNotification + "\"" + Convert.ToString(new string((sbyte*)TPointer, 0, nLength));
+						TTempNotification = TTempNotification + "\"" + new string((sbyte*)TPointer, 0, nLength);
 						// Each notification record holds a nul-terminated name from offset 0 and
 						// an int event code at byte offset 260. Code 0 means plugged, 1 means
 						// unplugged, and anything else is reported as unknown.
-						int TEventCode = *(int*)((byte*)TPointer + 260);
-						if (TEventCode == 0)
+						int TEventCode = *(int*)((byte*)TPointer + gDeviceNameLength);
+						if (TEventCode == IO_XRayUSB.XRAY_USB_PLUGGED_DEVICE)
 						{
 							TTempNotification += "\" has been Plugged...";
 						}
-						else if (TEventCode == 1)
+						else if (TEventCode == IO_XRayUSB.XRAY_USB_UNPLUGGED_DEVICE)
 						{
 							TTempNotification += "\" has been Unplugged...";
 						}
@@ -979,11 +972,12 @@ namespace IntraOralUsbDemo
 
 		public static unsafe void CallBackEventDevice(int nEventId, void* pCallbackData, uint unSize)
 		{
-			if (nEventId == 1)
+			if (nEventId == IO_XRayUSB.EVENT_XRAY_DETECTED)
 			{
 				// Reaches the form through the static aInstance, which must be assigned before
-				// this callback can fire. Only event id 1 is handled; every other id is ignored.
-				Form1.aInstance.tsslDeviceStatus.Text = Convert.ToString(new string(Form1.aInstance.aDeviceNameSelected)) + " : \"XRay detected\"";
+				// this callback can fire. Only EVENT_XRAY_DETECTED is handled; every other id is
+				// ignored.
+				Form1.aInstance.tsslDeviceStatus.Text = new string(Form1.aInstance.aDeviceNameSelected) + " : \"XRay detected\"";
 				if (Form1.aInstance.aAquiringStatusWindow != null && Form1.aInstance.aAquiringStatusWindow.Visible)
 				{
 					Form1.aInstance.aAquiringStatusWindow.mSetMessage("XRay detected !!!\nAcquiring image...");
@@ -1040,11 +1034,11 @@ namespace IntraOralUsbDemo
 		{
 			this.aImage = new Bitmap((int)ulWidth, (int)ulHeight);
 			Rectangle TLocalRectangle = new Rectangle(0, 0, (int)ulWidth, (int)ulHeight);
-			BitmapData BMPData2 = ((Bitmap)this.aImage).LockBits(TLocalRectangle, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+			BitmapData TBitmapData = ((Bitmap)this.aImage).LockBits(TLocalRectangle, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 			// Format32bppArgb rows are always 4 bytes per pixel with no padding, so the pixel at
 			// index n can be written straight at Scan0 + n.
-			uint* TUintPointerPix = (uint*)((void*)BMPData2.Scan0);
-			int num = 0;
+			uint* TUintPointerPix = (uint*)((void*)TBitmapData.Scan0);
+			int TIndex = 0;
 			// The file size is in bytes and each pixel is one ushort, so the pixel count is half
 			// of it; e.g. 3,000,000 bytes gives 1,500,000 pixels. The loop writes the bitmap
 			// linearly, so this count must not exceed width * height.
@@ -1056,19 +1050,19 @@ namespace IntraOralUsbDemo
 					// Shifting right by 4 and casting to byte maps sensor values 0..4095 onto
 					// 0..255 grey; e.g. 2048 >> 4 = 128. Values of 4096 or more keep only the low
 					// 8 bits of the shifted result after the cast.
-					byte TLocalChar = (byte)((uint)pusAquiredPixels[num] >> 4);
-					Color TPixel = Color.FromArgb((int)TLocalChar, (int)TLocalChar, (int)TLocalChar);
-					TUintPointerPix[num] = (uint)TPixel.ToArgb();
-					num++;
+					byte TLocalChar = (byte)(pusAquiredPixels[TIndex] >> 4);
+					Color TPixel = Color.FromArgb(TLocalChar, TLocalChar, TLocalChar);
+					TUintPointerPix[TIndex] = (uint)TPixel.ToArgb();
+					TIndex++;
 				}
-				while (num < TLocalImageSize);
+				while (TIndex < TLocalImageSize);
 			}
-			BMPData2.Width = (int)ulWidth;
-			BMPData2.Height = (int)ulHeight;
-			BMPData2.Stride = (int)ulWidth << 2;
-			BMPData2.PixelFormat = PixelFormat.Format32bppArgb;
-			BMPData2.Reserved = 0;
-			((Bitmap)this.aImage).UnlockBits(BMPData2);
+			TBitmapData.Width = (int)ulWidth;
+			TBitmapData.Height = (int)ulHeight;
+			TBitmapData.Stride = (int)ulWidth << 2;
+			TBitmapData.PixelFormat = PixelFormat.Format32bppArgb;
+			TBitmapData.Reserved = 0;
+			((Bitmap)this.aImage).UnlockBits(TBitmapData);
 			// Sends the 16-bit source pixels, not the 8-bit bitmap, to the external viewer. This
 			// happens only after the bitmap has been unlocked.
 			if (this.m_bAutoSendToExternalViewer)
@@ -1127,28 +1121,17 @@ namespace IntraOralUsbDemo
 			this.m_bContrast = this.m_pDlgProcessing.checkBoxContrast.Checked;
 			this.m_bInversion = this.m_pDlgProcessing.checkBoxInversion.Checked;
 			this.m_bDisplayEnhancement = this.m_pDlgProcessing.checkBoxDisplay.Checked;
-			decimal NoiseValue = this.m_pDlgProcessing.numericUpDownNoise.Value;
-			this.m_dNoiseThresholdCorrection = Convert.ToDouble(NoiseValue);
-			decimal HistogramBlackValue = this.m_pDlgProcessing.numericUpDownHistogramBlack.Value;
-			this.m_dHistoStretchLowerTreshold = Convert.ToDouble(HistogramBlackValue);
-			decimal HistogramWhiteValue = this.m_pDlgProcessing.numericUpDownHistogramWhite.Value;
-			this.m_dHistoStretchUpperTreshold = Convert.ToDouble(HistogramWhiteValue);
-			decimal SharpnessStrengthValue = this.m_pDlgProcessing.numericUpDownSharpnessStrength.Value;
-			this.m_dSharpnessStrength = Convert.ToDouble(SharpnessStrengthValue);
-			decimal SharpnessFilterValue = this.m_pDlgProcessing.numericUpDownSharpnessFilter.Value;
-			this.m_dSharpnessLowPassFilterStrength = Convert.ToDouble(SharpnessFilterValue);
-			decimal decimalStrenghtValue = this.m_pDlgProcessing.numericUpDownContrastStrenght.Value;
-			this.m_dContrastEqualizationStrength = Convert.ToDouble(decimalStrenghtValue);
-			decimal decimalWindowsValue = this.m_pDlgProcessing.numericUpDownContrastWindows.Value;
-			this.m_dContrastWindowsSize = Convert.ToDouble(decimalWindowsValue);
-			decimal decimalSaturationValue = this.m_pDlgProcessing.numericUpDownContrastSaturation.Value;
-			this.m_dContrastSaturation = Convert.ToDouble(decimalSaturationValue);
-			decimal decimalCurveValue = this.m_pDlgProcessing.numericUpDownDisplayCurve.Value;
-			this.m_dDisplayEnhancementCurve = Convert.ToDouble(decimalCurveValue);
-			decimal decimalTranslationValue = this.m_pDlgProcessing.numericUpDownDisplayTranslation.Value;
-			this.m_dDisplayEnhancementTranslation = Convert.ToDouble(decimalTranslationValue);
-			decimal decimalDisplaySaturationValue = this.m_pDlgProcessing.numericUpDownDisplaySaturation.Value;
-			this.m_dDisplayEnhancementSaturation = Convert.ToDouble(decimalDisplaySaturationValue);
+			this.m_dNoiseThresholdCorrection = Convert.ToDouble(this.m_pDlgProcessing.numericUpDownNoise.Value);
+			this.m_dHistoStretchLowerTreshold = Convert.ToDouble(this.m_pDlgProcessing.numericUpDownHistogramBlack.Value);
+			this.m_dHistoStretchUpperTreshold = Convert.ToDouble(this.m_pDlgProcessing.numericUpDownHistogramWhite.Value);
+			this.m_dSharpnessStrength = Convert.ToDouble(this.m_pDlgProcessing.numericUpDownSharpnessStrength.Value);
+			this.m_dSharpnessLowPassFilterStrength = Convert.ToDouble(this.m_pDlgProcessing.numericUpDownSharpnessFilter.Value);
+			this.m_dContrastEqualizationStrength = Convert.ToDouble(this.m_pDlgProcessing.numericUpDownContrastStrenght.Value);
+			this.m_dContrastWindowsSize = Convert.ToDouble(this.m_pDlgProcessing.numericUpDownContrastWindows.Value);
+			this.m_dContrastSaturation = Convert.ToDouble(this.m_pDlgProcessing.numericUpDownContrastSaturation.Value);
+			this.m_dDisplayEnhancementCurve = Convert.ToDouble(this.m_pDlgProcessing.numericUpDownDisplayCurve.Value);
+			this.m_dDisplayEnhancementTranslation = Convert.ToDouble(this.m_pDlgProcessing.numericUpDownDisplayTranslation.Value);
+			this.m_dDisplayEnhancementSaturation = Convert.ToDouble(this.m_pDlgProcessing.numericUpDownDisplaySaturation.Value);
 		}
 
 		private void StartImageTreatment()
@@ -1167,34 +1150,25 @@ namespace IntraOralUsbDemo
 
 		private void tsmiExternalViewer_Click(object sender, EventArgs e)
 		{
-			ExternalViewer mExternalViewerDlg = new ExternalViewer();
-			if (mExternalViewerDlg != null)
+			ExternalViewer TExternalViewerDlg = new ExternalViewer();
+			if (TExternalViewerDlg != null)
 			{
-				mExternalViewerDlg.textBoxExternalViewer.Text = this.m_strExternalViewerPath;
-				mExternalViewerDlg.checkBoxSendToImageJ.Checked = this.m_bAutoSendToExternalViewer;
+				TExternalViewerDlg.textBoxExternalViewer.Text = this.m_strExternalViewerPath;
+				TExternalViewerDlg.checkBoxSendToImageJ.Checked = this.m_bAutoSendToExternalViewer;
 				// Settings change and are saved only when the dialog returns OK.
-				if (mExternalViewerDlg.ShowDialog(this) == DialogResult.OK)
+				if (TExternalViewerDlg.ShowDialog(this) == DialogResult.OK)
 				{
-					this.m_strExternalViewerPath = mExternalViewerDlg.textBoxExternalViewer.Text;
-					this.m_bAutoSendToExternalViewer = mExternalViewerDlg.checkBoxSendToImageJ.Checked;
+					this.m_strExternalViewerPath = TExternalViewerDlg.textBoxExternalViewer.Text;
+					this.m_bAutoSendToExternalViewer = TExternalViewerDlg.checkBoxSendToImageJ.Checked;
 					// CreateSubKey opens the key if it exists and creates it otherwise. The
 					// boolean is written as "1"/"0" to match how InitRegistryBase parses it.
 					RegistryKey registrySubKey = Application.UserAppDataRegistry.CreateSubKey("Parameters");
 					registrySubKey.SetValue("ExternalViewerPath", this.m_strExternalViewerPath);
-					string RegValue;
-					if (this.m_bAutoSendToExternalViewer)
-					{
-						RegValue = "1";
-					}
-					else
-					{
-						RegValue = "0";
-					}
-					registrySubKey.SetValue("AutoSendToExternalViewer", RegValue);
+					registrySubKey.SetValue("AutoSendToExternalViewer", this.m_bAutoSendToExternalViewer ? "1" : "0");
 					registrySubKey.Close();
 				}
 			}
-			mExternalViewerDlg.Dispose();
+			TExternalViewerDlg.Dispose();
 		}
 
 		private void InitRegistryBase()
@@ -1213,7 +1187,6 @@ namespace IntraOralUsbDemo
 				{
 					this.m_strExternalViewerPath = registrySubKey.GetValue("ExternalViewerPath").ToString();
 				}
-				bool TMemoryAutoSendToExternalViewer;
 				if (registrySubKey.GetValue("AutoSendToExternalViewer") == null)
 				{
 					registrySubKey.SetValue("AutoSendToExternalViewer", "0");
@@ -1221,19 +1194,9 @@ namespace IntraOralUsbDemo
 				}
 				else
 				{
-					int num;
 					// Boolean values count as false only when exactly "0"; any other stored text
 					// reads as true.
-					if (registrySubKey.GetValue("AutoSendToExternalViewer").ToString() == "0")
-					{
-						num = 0;
-					}
-					else
-					{
-						num = 1;
-					}
-					TMemoryAutoSendToExternalViewer = (num != 0);
-					this.m_bAutoSendToExternalViewer = TMemoryAutoSendToExternalViewer;
+					this.m_bAutoSendToExternalViewer = registrySubKey.GetValue("AutoSendToExternalViewer").ToString() != "0";
 				}
 				if (registrySubKey.GetValue("EnableImagesAcquisition") == null)
 				{
@@ -1242,17 +1205,7 @@ namespace IntraOralUsbDemo
 				}
 				else
 				{
-					int RegValue;
-					if (registrySubKey.GetValue("EnableImagesAcquisition").ToString() == "0")
-					{
-						RegValue = 0;
-					}
-					else
-					{
-						RegValue = 1;
-					}
-					TMemoryAutoSendToExternalViewer = (RegValue != 0);
-					this.m_bImagesAcquisition = TMemoryAutoSendToExternalViewer;
+					this.m_bImagesAcquisition = registrySubKey.GetValue("EnableImagesAcquisition").ToString() != "0";
 				}
 				if (registrySubKey.GetValue("NbImagesToAquire") == null)
 				{
@@ -1282,17 +1235,7 @@ namespace IntraOralUsbDemo
 				}
 				else
 				{
-					int RegValue2;
-					if (registrySubKey.GetValue("GenerateFfc").ToString() == "0")
-					{
-						RegValue2 = 0;
-					}
-					else
-					{
-						RegValue2 = 1;
-					}
-					TMemoryAutoSendToExternalViewer = (RegValue2 != 0);
-					this.m_bGenerateFfc = TMemoryAutoSendToExternalViewer;
+					this.m_bGenerateFfc = registrySubKey.GetValue("GenerateFfc").ToString() != "0";
 				}
 				if (registrySubKey.GetValue("FfcCalulatorPath") == null)
 				{
@@ -1330,17 +1273,7 @@ namespace IntraOralUsbDemo
 				}
 				else
 				{
-					int RegValue3;
-					if (registrySubKey.GetValue("StripeHpFilter").ToString() == "0")
-					{
-						RegValue3 = 0;
-					}
-					else
-					{
-						RegValue3 = 1;
-					}
-					TMemoryAutoSendToExternalViewer = (RegValue3 != 0);
-					this.m_bStripeHpFilter = TMemoryAutoSendToExternalViewer;
+					this.m_bStripeHpFilter = registrySubKey.GetValue("StripeHpFilter").ToString() != "0";
 				}
 				if (registrySubKey.GetValue("EnableStatistics") == null)
 				{
@@ -1349,17 +1282,7 @@ namespace IntraOralUsbDemo
 				}
 				else
 				{
-					int RegValue4;
-					if (registrySubKey.GetValue("EnableStatistics").ToString() == "0")
-					{
-						RegValue4 = 0;
-					}
-					else
-					{
-						RegValue4 = 1;
-					}
-					TMemoryAutoSendToExternalViewer = (RegValue4 != 0);
-					this.m_bEnableStatistics = TMemoryAutoSendToExternalViewer;
+					this.m_bEnableStatistics = registrySubKey.GetValue("EnableStatistics").ToString() != "0";
 				}
 				if (registrySubKey.GetValue("RoiX") == null)
 				{
@@ -1426,17 +1349,7 @@ namespace IntraOralUsbDemo
 				}
 				else
 				{
-					int RegValue5;
-					if (registrySubKey.GetValue("ExcludeCutCorners").ToString() == "0")
-					{
-						RegValue5 = 0;
-					}
-					else
-					{
-						RegValue5 = 1;
-					}
-					TMemoryAutoSendToExternalViewer = (RegValue5 != 0);
-					this.m_bExcludeCutCorners = TMemoryAutoSendToExternalViewer;
+					this.m_bExcludeCutCorners = registrySubKey.GetValue("ExcludeCutCorners").ToString() != "0";
 				}
 				if (registrySubKey.GetValue("LogFolder") == null)
 				{
@@ -1463,17 +1376,7 @@ namespace IntraOralUsbDemo
 				}
 				else
 				{
-					int RegValue6;
-					if (registrySubKey.GetValue("LogTrunc").ToString() == "0")
-					{
-						RegValue6 = 0;
-					}
-					else
-					{
-						RegValue6 = 1;
-					}
-					TMemoryAutoSendToExternalViewer = (RegValue6 != 0);
-					this.m_bLogTrunc = TMemoryAutoSendToExternalViewer;
+					this.m_bLogTrunc = registrySubKey.GetValue("LogTrunc").ToString() != "0";
 				}
 				if (registrySubKey.GetValue("LogLimitMaxFileSize") == null)
 				{
@@ -1482,17 +1385,7 @@ namespace IntraOralUsbDemo
 				}
 				else
 				{
-					int RegValue7;
-					if (registrySubKey.GetValue("LogLimitMaxFileSize").ToString() == "0")
-					{
-						RegValue7 = 0;
-					}
-					else
-					{
-						RegValue7 = 1;
-					}
-					TMemoryAutoSendToExternalViewer = (RegValue7 != 0);
-					this.m_bLogLimitMaxFileSize = TMemoryAutoSendToExternalViewer;
+					this.m_bLogLimitMaxFileSize = registrySubKey.GetValue("LogLimitMaxFileSize").ToString() != "0";
 				}
 				if (registrySubKey.GetValue("LogMaxFileSize") == null)
 				{
@@ -1562,9 +1455,9 @@ namespace IntraOralUsbDemo
 			base.Dispose(false);
 		}
 
-		private static GCHandle gch = default(GCHandle);
+		private static GCHandle gPlugCallbackHandle;
 
-		private static GCHandle gch1 = default(GCHandle);
+		private static GCHandle gDeviceCallbackHandle;
 
 		/// <summary>
 		/// The parameter lists of these two delegates mirror CallBackNotification and
@@ -1665,7 +1558,7 @@ namespace IntraOralUsbDemo
 			this.aDeviceHandle = THandle.ToPointer();
 			this.aDeviceOpened = true;
 			this.aDeviceEventDelegate = new myCALLBACKEventDelegate(Form1.CallBackEventDevice);
-			Form1.gch1 = GCHandle.Alloc(this.aDeviceEventDelegate);
+			Form1.gDeviceCallbackHandle = GCHandle.Alloc(this.aDeviceEventDelegate);
 			IO_XRayUSB.XRay_RegisterDeviceCallbackApi(THandle, this.aDeviceEventDelegate);
 			this.mEnableDeviceRelatedMenuItem();
 			this.tsslDeviceStatus.Text = this.mDeviceName() + " : \"Opened\"";
@@ -1679,9 +1572,9 @@ namespace IntraOralUsbDemo
 		private unsafe void tsmiDisconnect_Click(object sender, EventArgs e)
 		{
 			IO_XRayUSB.XRay_UnregisterDeviceCallbackApi(this.mDeviceHandle(), this.aDeviceEventDelegate);
-			if (Form1.gch1.IsAllocated)
+			if (Form1.gDeviceCallbackHandle.IsAllocated)
 			{
-				Form1.gch1.Free();
+				Form1.gDeviceCallbackHandle.Free();
 			}
 			int TResult = IO_XRayUSB.XRay_CloseDeviceApi(this.mDeviceHandle());
 			this.aDeviceHandle = null;
@@ -2201,13 +2094,13 @@ namespace IntraOralUsbDemo
 			if (this.tsmiShowUSBPluggedDevices.Checked)
 			{
 				myCALLBACKDelegate TNotification = new myCALLBACKDelegate(Form1.CallBackNotification);
-				Form1.gch = GCHandle.Alloc(TNotification);
+				Form1.gPlugCallbackHandle = GCHandle.Alloc(TNotification);
 				TResult = IO_XRayUSB.XRay_RegisterCallBackPlugDeviceApi(TNotification);
 			}
 			else
 			{
-				TResult = IO_XRayUSB.XRay_UnregisterCallBackApi((MulticastDelegate)Form1.gch.Target);
-				Form1.gch.Free();
+				TResult = IO_XRayUSB.XRay_UnregisterCallBackApi((MulticastDelegate)Form1.gPlugCallbackHandle.Target);
+				Form1.gPlugCallbackHandle.Free();
 			}
 			if (TResult != 0)
 			{
