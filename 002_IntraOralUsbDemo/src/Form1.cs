@@ -38,8 +38,8 @@ namespace IntraOralUsbDemo
 			// Controls must exist before the device name buffers are set and before any menu state
 			// is changed.
 			InitializeComponent();
-			aDeviceNameList = StringConversion.mStringToSbyte(string.Empty);
-			aDeviceNameSelected = StringConversion.mStringToSbyte(string.Empty);
+			aDeviceNameList = (sbyte*)Marshal.StringToHGlobalAnsi(string.Empty);
+			aDeviceNameSelected = (sbyte*)Marshal.StringToHGlobalAnsi(string.Empty);
 		}
 
 		private Container components;
@@ -1539,7 +1539,7 @@ namespace IntraOralUsbDemo
 				return;
 			}
 			Marshal.FreeHGlobal(new IntPtr(this.aDeviceNameSelected));
-			this.aDeviceNameSelected = StringConversion.mStringToSbyte(new string(this.aDeviceNameList + gDeviceNameLength * (int)this.aThreadNb));
+			this.aDeviceNameSelected = (sbyte*)Marshal.StringToHGlobalAnsi(new string(this.aDeviceNameList + gDeviceNameLength * (int)this.aThreadNb));
 			this.aDeviceSelected = true;
 			IO_XRayUSB.XRay_DEVICE_INFO TDeviceInfo;
 			TResult = IO_XRayUSB.XRay_GetDeviceInfoApi(this.mDeviceName(), out TDeviceInfo);

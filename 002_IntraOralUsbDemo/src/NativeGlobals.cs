@@ -62,17 +62,6 @@ namespace IntraOralUsbDemo
 		}
 	}
 
-	public static unsafe class StringConversion
-	{
-		/// <summary>
-		/// Copies a string into a new native NUL-terminated ANSI buffer.
-		/// </summary>
-		public static sbyte* mStringToSbyte(string pString)
-		{
-			return (sbyte*)Marshal.StringToHGlobalAnsi(pString);
-		}
-	}
-
 	public enum tThreadNb
 	{
 		Thread1 = 0,
