@@ -21,10 +21,9 @@ namespace IntraOralUsbDemo
 
 		private void ReleaseComponents()
 		{
-			Container container = this.components;
-			if (container != null)
+			if (this.components != null)
 			{
-				((IDisposable)container).Dispose();
+				this.components.Dispose();
 			}
 		}
 
@@ -44,89 +43,79 @@ namespace IntraOralUsbDemo
 			this.txtbxSpare2 = new TextBox();
 			this.btnApply = new Button();
 			this.btnCancel = new Button();
-			((Control)this).SuspendLayout();
+			this.SuspendLayout();
 			this.txtbxUserName.Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right;
-			Size minimumSize = new Size(303, 20);
 			this.txtbxUserName.Location = new Point(84, 6);
 			this.txtbxUserName.MaxLength = 15;
 			this.txtbxUserName.Name = "txtbxUserName";
-			this.txtbxUserName.Size = minimumSize;
+			this.txtbxUserName.Size = new Size(303, 20);
 			this.txtbxUserName.TabIndex = 0;
-			((Control)this.lblUserName).AutoSize = true;
+			this.lblUserName.AutoSize = true;
 			this.lblUserName.Location = new Point(2, 9);
 			this.lblUserName.Name = "lblUserName";
-			minimumSize = new Size(66, 13);
-			this.lblUserName.Size = minimumSize;
+			this.lblUserName.Size = new Size(66, 13);
 			this.lblUserName.TabIndex = 1;
-			((Control)this.lblUserName).Text = "User Name :";
-			((Control)this.lblSpare1).AutoSize = true;
+			this.lblUserName.Text = "User Name :";
+			this.lblSpare1.AutoSize = true;
 			this.lblSpare1.Location = new Point(2, 35);
 			this.lblSpare1.Name = "lblSpare1";
-			minimumSize = new Size(76, 13);
-			this.lblSpare1.Size = minimumSize;
+			this.lblSpare1.Size = new Size(76, 13);
 			this.lblSpare1.TabIndex = 3;
-			((Control)this.lblSpare1).Text = "Spare 1 (hex) :";
+			this.lblSpare1.Text = "Spare 1 (hex) :";
 			this.txtbxSpare1.Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right;
 			this.txtbxSpare1.Location = new Point(84, 32);
 			this.txtbxSpare1.MaxLength = 32;
 			this.txtbxSpare1.Name = "txtbxSpare1";
-			minimumSize = new Size(303, 20);
-			this.txtbxSpare1.Size = minimumSize;
+			this.txtbxSpare1.Size = new Size(303, 20);
 			this.txtbxSpare1.TabIndex = 2;
-			((Control)this.label2).AutoSize = true;
+			this.label2.AutoSize = true;
 			this.label2.Location = new Point(4, 61);
 			this.label2.Name = "label2";
-			minimumSize = new Size(76, 13);
-			this.label2.Size = minimumSize;
+			this.label2.Size = new Size(76, 13);
 			this.label2.TabIndex = 5;
-			((Control)this.label2).Text = "Spare 2 (hex) :";
+			this.label2.Text = "Spare 2 (hex) :";
 			this.txtbxSpare2.Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right;
 			this.txtbxSpare2.Location = new Point(84, 58);
 			this.txtbxSpare2.MaxLength = 64;
 			this.txtbxSpare2.Name = "txtbxSpare2";
-			minimumSize = new Size(303, 20);
-			this.txtbxSpare2.Size = minimumSize;
+			this.txtbxSpare2.Size = new Size(303, 20);
 			this.txtbxSpare2.TabIndex = 4;
 			this.btnApply.Anchor = AnchorStyles.Right | AnchorStyles.Bottom;
 			this.btnApply.DialogResult = DialogResult.OK;
 			this.btnApply.Location = new Point(312, 86);
 			this.btnApply.Name = "btnApply";
-			minimumSize = new Size(75, 23);
-			this.btnApply.Size = minimumSize;
+			this.btnApply.Size = new Size(75, 23);
 			this.btnApply.TabIndex = 6;
-			((Control)this.btnApply).Text = "Apply";
+			this.btnApply.Text = "Apply";
 			this.btnApply.UseVisualStyleBackColor = true;
 			this.btnCancel.Anchor = AnchorStyles.Right | AnchorStyles.Bottom;
 			this.btnCancel.DialogResult = DialogResult.Cancel;
 			this.btnCancel.Location = new Point(231, 86);
 			this.btnCancel.Name = "btnCancel";
-			minimumSize = new Size(75, 23);
-			this.btnCancel.Size = minimumSize;
+			this.btnCancel.Size = new Size(75, 23);
 			this.btnCancel.TabIndex = 7;
-			((Control)this.btnCancel).Text = "Cancel";
+			this.btnCancel.Text = "Cancel";
 			this.btnCancel.UseVisualStyleBackColor = true;
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
 			this.AutoScaleMode = AutoScaleMode.Font;
-			minimumSize = new Size(399, 128);
-			((Control)this).ClientSize = minimumSize;
-			((Control)this).Controls.Add((Control)(object)this.btnCancel);
-			((Control)this).Controls.Add((Control)(object)this.btnApply);
-			((Control)this).Controls.Add((Control)(object)this.label2);
-			((Control)this).Controls.Add((Control)(object)this.txtbxSpare2);
-			((Control)this).Controls.Add((Control)(object)this.lblSpare1);
-			((Control)this).Controls.Add((Control)(object)this.txtbxSpare1);
-			((Control)this).Controls.Add((Control)(object)this.lblUserName);
-			((Control)this).Controls.Add((Control)(object)this.txtbxUserName);
-			((Form)this).FormBorderStyle = FormBorderStyle.FixedDialog;
-			((Form)this).MaximizeBox = false;
-			((Form)this).MinimizeBox = false;
-			minimumSize = new Size(405, 153);
-			((Form)this).MinimumSize = minimumSize;
+			this.ClientSize = new Size(399, 128);
+			this.Controls.Add(this.btnCancel);
+			this.Controls.Add(this.btnApply);
+			this.Controls.Add(this.label2);
+			this.Controls.Add(this.txtbxSpare2);
+			this.Controls.Add(this.lblSpare1);
+			this.Controls.Add(this.txtbxSpare1);
+			this.Controls.Add(this.lblUserName);
+			this.Controls.Add(this.txtbxUserName);
+			this.FormBorderStyle = FormBorderStyle.FixedDialog;
+			this.MaximizeBox = false;
+			this.MinimizeBox = false;
+			this.MinimumSize = new Size(405, 153);
 			this.Name = "EEpromWriteParams";
-			((Form)this).StartPosition = FormStartPosition.CenterParent;
-			((Form)this).Text = "EEprom Write Params";
-			((Control)this).ResumeLayout(false);
-			((Control)this).PerformLayout();
+			this.StartPosition = FormStartPosition.CenterParent;
+			this.Text = "EEprom Write Params";
+			this.ResumeLayout(false);
+			this.PerformLayout();
 		}
 
 		public EEpromWriteParams()
@@ -151,17 +140,17 @@ namespace IntraOralUsbDemo
 		/// </summary>
 		public string mGetUserName()
 		{
-			return ((Control)this.txtbxUserName).Text;
+			return this.txtbxUserName.Text;
 		}
 
 		public string mGetSpare1()
 		{
-			return ((Control)this.txtbxSpare1).Text;
+			return this.txtbxSpare1.Text;
 		}
 
 		public string mGetSpare2()
 		{
-			return ((Control)this.txtbxSpare2).Text;
+			return this.txtbxSpare2.Text;
 		}
 
 		/// <summary>

@@ -19,10 +19,9 @@ namespace IntraOralUsbDemo
 
 		private void ReleaseComponents()
 		{
-			Container container = this.components;
-			if (container != null)
+			if (this.components != null)
 			{
-				((IDisposable)container).Dispose();
+				this.components.Dispose();
 			}
 		}
 
@@ -36,69 +35,62 @@ namespace IntraOralUsbDemo
 			this.checkBoxSendToImageJ = new CheckBox();
 			this.buttonOk = new Button();
 			this.buttonCancel = new Button();
-			((Control)this).SuspendLayout();
-			((Control)this.label1).AutoSize = true;
+			this.SuspendLayout();
+			this.label1.AutoSize = true;
 			this.label1.Location = new Point(12, 58);
 			this.label1.Name = "label1";
-			Size maximumSize = new Size(69, 13);
-			this.label1.Size = maximumSize;
+			this.label1.Size = new Size(69, 13);
 			this.label1.TabIndex = 0;
-			((Control)this.label1).Text = "Viewer path :";
+			this.label1.Text = "Viewer path :";
 			this.textBoxExternalViewer.Location = new Point(87, 58);
 			this.textBoxExternalViewer.Name = "textBoxExternalViewer";
 			this.textBoxExternalViewer.ReadOnly = true;
-			maximumSize = new Size(346, 20);
-			this.textBoxExternalViewer.Size = maximumSize;
+			this.textBoxExternalViewer.Size = new Size(346, 20);
 			this.textBoxExternalViewer.TabIndex = 1;
 			this.buttonBrowse.Location = new Point(451, 58);
 			this.buttonBrowse.Name = "buttonBrowse";
-			maximumSize = new Size(50, 23);
-			this.buttonBrowse.Size = maximumSize;
+			this.buttonBrowse.Size = new Size(50, 23);
 			this.buttonBrowse.TabIndex = 2;
-			((Control)this.buttonBrowse).Text = "...";
+			this.buttonBrowse.Text = "...";
 			this.buttonBrowse.UseVisualStyleBackColor = true;
-			((Control)this.buttonBrowse).Click += this.buttonBrowse_Click;
-			((Control)this.checkBoxSendToImageJ).AutoSize = true;
+			this.buttonBrowse.Click += this.buttonBrowse_Click;
+			this.checkBoxSendToImageJ.AutoSize = true;
 			this.checkBoxSendToImageJ.Location = new Point(15, 21);
 			this.checkBoxSendToImageJ.Name = "checkBoxSendToImageJ";
-			maximumSize = new Size(217, 17);
-			this.checkBoxSendToImageJ.Size = maximumSize;
+			this.checkBoxSendToImageJ.Size = new Size(217, 17);
 			this.checkBoxSendToImageJ.TabIndex = 3;
-			((Control)this.checkBoxSendToImageJ).Text = "Automatic send Image to external viewer";
+			this.checkBoxSendToImageJ.Text = "Automatic send Image to external viewer";
 			this.checkBoxSendToImageJ.UseVisualStyleBackColor = true;
 			this.buttonOk.DialogResult = DialogResult.OK;
 			this.buttonOk.Location = new Point(122, 99);
 			this.buttonOk.Name = "buttonOk";
-			maximumSize = new Size(75, 23);
-			this.buttonOk.Size = maximumSize;
+			this.buttonOk.Size = new Size(75, 23);
 			this.buttonOk.TabIndex = 4;
-			((Control)this.buttonOk).Text = "OK";
+			this.buttonOk.Text = "OK";
 			this.buttonOk.UseVisualStyleBackColor = true;
 			this.buttonCancel.DialogResult = DialogResult.Cancel;
 			this.buttonCancel.Location = new Point(314, 99);
 			this.buttonCancel.Name = "buttonCancel";
-			maximumSize = new Size(75, 23);
-			this.buttonCancel.Size = maximumSize;
+			this.buttonCancel.Size = new Size(75, 23);
 			this.buttonCancel.TabIndex = 5;
-			((Control)this.buttonCancel).Text = "Cancel";
+			this.buttonCancel.Text = "Cancel";
 			this.buttonCancel.UseVisualStyleBackColor = true;
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
 			this.AutoScaleMode = AutoScaleMode.Font;
-			maximumSize = new Size(522, 135);
-			((Control)this).ClientSize = maximumSize;
-			((Control)this).Controls.Add((Control)(object)this.buttonCancel);
-			((Control)this).Controls.Add((Control)(object)this.buttonOk);
-			((Control)this).Controls.Add((Control)(object)this.checkBoxSendToImageJ);
-			((Control)this).Controls.Add((Control)(object)this.buttonBrowse);
-			((Control)this).Controls.Add((Control)(object)this.textBoxExternalViewer);
-			((Control)this).Controls.Add((Control)(object)this.label1);
-			((Form)this).FormBorderStyle = FormBorderStyle.FixedDialog;
-			((Form)this).MaximizeBox = false;
+			this.ClientSize = new Size(522, 135);
+			this.Controls.Add(this.buttonCancel);
+			this.Controls.Add(this.buttonOk);
+			this.Controls.Add(this.checkBoxSendToImageJ);
+			this.Controls.Add(this.buttonBrowse);
+			this.Controls.Add(this.textBoxExternalViewer);
+			this.Controls.Add(this.label1);
+			this.FormBorderStyle = FormBorderStyle.FixedDialog;
+			this.MaximizeBox = false;
 			this.Name = "ExternalViewer";
-			((Form)this).ShowInTaskbar = false;
-			((Form)this).Text = "External Viewer";
-			((Control)this).ResumeLayout(false);
-			((Control)this).PerformLayout();
+			this.ShowInTaskbar = false;
+			this.Text = "External Viewer";
+			this.ResumeLayout(false);
+			this.PerformLayout();
 		}
 
 		/// <summary>
@@ -111,11 +103,11 @@ namespace IntraOralUsbDemo
 			openFileDialog.Filter = "Executable files (*.exe)|*.exe|All files (*.*)|*.*";
 			openFileDialog.FilterIndex = 1;
 			openFileDialog.RestoreDirectory = false;
-			if (((CommonDialog)openFileDialog).ShowDialog() == DialogResult.OK)
+			if (openFileDialog.ShowDialog() == DialogResult.OK)
 			{
-				((Control)this.textBoxExternalViewer).Text = ((FileDialog)openFileDialog).FileName;
+				this.textBoxExternalViewer.Text = openFileDialog.FileName;
 			}
-			((Component)openFileDialog).Dispose();
+			openFileDialog.Dispose();
 		}
 
 		/// <summary>
