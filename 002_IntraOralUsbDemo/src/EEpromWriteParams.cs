@@ -162,19 +162,19 @@ namespace IntraOralUsbDemo
 			byte result;
 			if (pHexString[0] >= 'A')
 			{
-				result = (byte)((((byte)pHexString[0] & 0x0F) + 9) * 16);
+				result = (byte)(((pHexString[0] & 0x0F) + 9) * 16);
 			}
 			else
 			{
-				result = (byte)((byte)(pHexString[0] & '\u000F') * 16);
+				result = (byte)((pHexString[0] & 0x0F) * 16);
 			}
 			if (pHexString[1] >= 'A')
 			{
-				result = (byte)((((uint)(byte)pHexString[1] & 15u) + 9u) + (uint)result);
+				result = (byte)((pHexString[1] & 0x0F) + 9 + result);
 			}
 			else
 			{
-				result = (byte)(((uint)pHexString[1] & 15u) + (uint)result);
+				result = (byte)((pHexString[1] & 0x0F) + result);
 			}
 			return result;
 		}
