@@ -422,7 +422,7 @@ namespace IntraOralUsbDemo
         {
             // Returns the item index, which is -1 if the user never picked an entry, since no
             // default selection is set.
-            return Convert.ToInt32(this.comboBoxBinning.SelectedIndex);
+            return this.comboBoxBinning.SelectedIndex;
         }
 
         /// <summary>
@@ -430,7 +430,7 @@ namespace IntraOralUsbDemo
         /// </summary>
         public int mGetIntegerMode()
         {
-            return Convert.ToInt32(this.comboBoxIntegerMode.SelectedIndex);
+            return this.comboBoxIntegerMode.SelectedIndex;
         }
 
         /// <summary>
@@ -457,7 +457,7 @@ namespace IntraOralUsbDemo
         /// </summary>
         public int mGetTriggerMode()
         {
-            return Convert.ToInt32(this.comboBoxXRayDetectionMode.SelectedIndex);
+            return this.comboBoxXRayDetectionMode.SelectedIndex;
         }
 
         /// <summary>
@@ -466,7 +466,7 @@ namespace IntraOralUsbDemo
         /// </summary>
         public int mGetGain()
         {
-            return Convert.ToInt32(this.comboBoxXRayGain.SelectedIndex);
+            return this.comboBoxXRayGain.SelectedIndex;
         }
         /// <summary>
         /// Get the Trigger Mode level : must be called once click on OK DialogResult
@@ -539,7 +539,7 @@ namespace IntraOralUsbDemo
         /// </summary>
         public bool mGetAutoRearm()
         {
-            return Convert.ToBoolean(this.chkbxXRay_SetParametersAutoRearm.Checked);
+            return this.chkbxXRay_SetParametersAutoRearm.Checked;
         }
 
         public bool mGetChainOffsetSelection()
@@ -559,14 +559,14 @@ namespace IntraOralUsbDemo
         {
             // The manual offset box is enabled only when the selection index is non-zero. It stays
             // enabled until this handler first runs, because the designer never disables it.
-            this.nudXRay_SetParametersChainOffset.Enabled = (Convert.ToBoolean(this.comboBoxChainOffsetSelection.SelectedIndex) ? true : false);
+            this.nudXRay_SetParametersChainOffset.Enabled = Convert.ToBoolean(this.comboBoxChainOffsetSelection.SelectedIndex);
         }
 
         private void comboBoxXRayDetectionMode_SelectedIndexChanged(object sender, EventArgs e)
         {
             // The threshold only applies to "XVIS detection" (index 0), so it is disabled for "TWI
             // request detection". No selection (-1) disables it too.
-            this.comboBoxXVISdetectionThreshold.Enabled = (Convert.ToBoolean(this.comboBoxXRayDetectionMode.SelectedIndex) ? false : true);
+            this.comboBoxXVISdetectionThreshold.Enabled = !Convert.ToBoolean(this.comboBoxXRayDetectionMode.SelectedIndex);
         }
         #endregion
     }

@@ -293,7 +293,7 @@ namespace IntraOralUsbDemo
         case -2: lConvert += "Invalid Param"; break;
         case -1: lConvert += "Invalid Handle"; break;
         case 0: lConvert += "Success"; break;
-        default: lConvert += Convert.ToString(Convert.ToInt32(pFunctionResult)); break;
+        default: lConvert += Convert.ToString(pFunctionResult); break;
       }
 
       return (lConvert + "\"");
