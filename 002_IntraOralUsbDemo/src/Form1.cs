@@ -977,7 +977,7 @@ namespace IntraOralUsbDemo
 				// Reaches the form through the static aInstance, which must be assigned before
 				// this callback can fire. Only EVENT_XRAY_DETECTED is handled; every other id is
 				// ignored.
-				Form1.aInstance.tsslDeviceStatus.Text = new string(Form1.aInstance.aDeviceNameSelected) + " : \"XRay detected\"";
+				Form1.aInstance.tsslDeviceStatus.Text = Form1.aInstance.mDeviceName() + " : \"XRay detected\"";
 				if (Form1.aInstance.aAquiringStatusWindow != null && Form1.aInstance.aAquiringStatusWindow.Visible)
 				{
 					Form1.aInstance.aAquiringStatusWindow.mSetMessage("XRay detected !!!\nAcquiring image...");
